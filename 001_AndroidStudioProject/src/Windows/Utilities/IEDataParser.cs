@@ -1,0 +1,11 @@
+using System.Windows.Forms;
+
+namespace CoreWlcClient
+{
+    class IEDataParser
+    {
+        public IEDataParser()
+        {
+        }
+    }
+}

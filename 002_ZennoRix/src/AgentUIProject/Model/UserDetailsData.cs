@@ -1,0 +1,13 @@
+namespace ZennoRix.Model
+{
+    public class UserDetailsData
+    {
+        public string UserName { get; set; }
+        public string Email { get; set; }
+
+        public UserDetailsData()
+        {
+
+        }
+    }
+}

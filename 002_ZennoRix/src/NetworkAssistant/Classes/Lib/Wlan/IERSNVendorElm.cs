@@ -1,0 +1,33 @@
+using log4net;
+
+namespace ZennoRix.Classes.Lib.Wlan
+{
+    class IERSNVendorElm
+    {
+        private static readonly ILog logger = LogManager.GetLogger(typeof(IECISCOVendorElm));
+
+        public static void PopulateRSNElement(IEElement parentElm, byte[] data, TypeNSettings settings, int ouiType)
+        {
+            int offset = 0;
+            byte arr2 = data[offset++];
+            switch (arr2)
+            {
+                case 1:
+                    return;
+
+                case 4:
+                    {
+                        return;
+                    }
+                case 9:
+                    {
+                        return;
+                    }
+                default:
+                    {
+                        return;
+                    }
+            }
+        }
+    }
+}

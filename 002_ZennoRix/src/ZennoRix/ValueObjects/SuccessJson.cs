@@ -1,0 +1,7 @@
+namespace ZennoRix.ValueObjects
+{
+    class SuccessJson
+    {
+        public bool success { get; set; }
+    }
+}
