@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 
 namespace CoreWlcClient
 {
@@ -11,13 +12,13 @@ namespace CoreWlcClient
         public static String APP_NAME = "Gardafen Agent";
 
         public static String PROGRAM_DATA_FOLDER_PATH =
-            Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + @"\" + APP_NAME;
+            Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + Path.DirectorySeparatorChar + APP_NAME;
         
         public static String PROGRAM_FILES_FOLDER_PATH =
-                            Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles) + @"\" + APP_NAME;
+                            Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles) + Path.DirectorySeparatorChar + APP_NAME;
 
         public static String PROGRAM_FILES_FOLDER_X86 = 
-                Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86) + @"\" + APP_NAME;
+                Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86) + Path.DirectorySeparatorChar + APP_NAME;
 
         public static String DB_PASSWORD = "<DB_PASSWORD>";
 

@@ -62,7 +62,7 @@ namespace CoreWlcClient
 			// setup test execution timer
 			try
 			{
-				if (executionMode == ExecutionMode.automode)
+				if (executionMode == ExecutionMode.auto)
 				{
 					Log("startExecution starting first run of the auto test profile..");
 					SetupAutoProfileForExecution();										
@@ -227,7 +227,7 @@ namespace CoreWlcClient
 					Log("Execution interval in seconds is ...." + repeatIn);                   
 
 					// now check if it's a automode.. then check wheather we need to execute it or it's end time is already reached.. so reschedule it on tomorrow
-					if (executionMode == ExecutionMode.automode)
+					if (executionMode == ExecutionMode.auto)
 					{
 						if (Utils.isEndTimeIsStillValid(DateTime.Now,execEndTime) == false )
 						{
