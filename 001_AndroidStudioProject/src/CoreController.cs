@@ -649,7 +649,7 @@ namespace CoreWlcClient
         public string getTestFromTestProfile(string xmlForProfile)
         {
             XmlDocument doc = new XmlDocument();
-            doc.Load(xmlForProfile);
+            doc.LoadXml(xmlForProfile);
             return doc.SelectSingleNode("//Tests").InnerText;
         }
         #endregion
@@ -953,6 +953,7 @@ namespace CoreWlcClient
         private void ManualProfileExecutionFailedEvent(string message)
         {
             Log("ManualProfileExecutionFailedEvent event received...");
+            ManualTestExecutionFinished();
             string toSend = "";
             toSend = "<ROOT>";
             toSend += "<InfoType>ManualExecutionInfo</InfoType>";

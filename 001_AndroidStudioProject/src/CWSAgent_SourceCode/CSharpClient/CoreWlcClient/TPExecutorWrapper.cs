@@ -401,6 +401,7 @@ namespace CoreWlcClient
 				if (BackgroundTaskDemon.sharedDemon().CheckIfScheduleRepeatCanStartExecution(this) == false && this.executionMode == ExecutionMode.scheduledrepeat)
 				{
 					Log("TPExecutorWrapper: seems like OnDemand or pause execution is in progress so pausing execution of (" + this.executingTestProfileName + ")");										
+					tpExecutor = null;
 					return;
 				}
 

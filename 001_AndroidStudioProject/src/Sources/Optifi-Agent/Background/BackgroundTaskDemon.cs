@@ -400,6 +400,7 @@ namespace CoreWlcClient
                                 Log("ProcessProfileRefreshData - updating details of tp (" + wrapper.executingTestProfileName + ") as it's been updated from server..");
                                 reschedule = true;
                             }
+                            if (wrapper != null) wrapper.StopExecution();
                             otherTPExecutorsList.Remove(wrapper);
                         }
                         else if (autoTPExecutor != null && autoTPExecutor.isActiveAndExecuting() && autoTPExecutor.executingServerTPID == Convert.ToInt32(model.ProfileID))
@@ -421,6 +422,10 @@ namespace CoreWlcClient
                         Log("\n***********************************");
                         Log("ProcessProfileRefreshData - either auto or currently executing test profile is updated so rescheduling all as it won't have side effect");
                         Log("\n***********************************");
+                        foreach (TPExecutionWrapper executor in otherTPExecutorsList)
+                        {
+                            executor.StopExecution();
+                        }
                         otherTPExecutorsList.Clear();
                         ScheduleProfilesForToday();
                     }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using WirelessTestClient;
 using CoreWlcClient.Models;
 
 namespace CoreWlcClient
@@ -151,6 +150,7 @@ namespace CoreWlcClient
                         SendStatusInfoToUI(totalExecutedTest.ToString() + "/" + totalTestToExecute.ToString() + " TEST COMPLETED AND EXECUTING NEXT TEST");
                     }
                 }
+                isRunning = true;
                 testProfileExecutor.StartProfileExecution();
             }
             catch(Exception ex)
@@ -172,10 +172,10 @@ namespace CoreWlcClient
             }
             else if (test.helper.TestType.Equals(WFSConstants.PING_TEST_TYPE)) //showing all ping test for testing perpose
             {
-                executedTestStatusInfo.Add(test.helper.TestName, "Running");
+                executedTestStatusInfo[test.helper.TestName] = "Running";
             }
             else {
-                executedTestStatusInfo.Add(test.helper.TestType, "Running");
+                executedTestStatusInfo[test.helper.TestType] = "Running";
             }
             SendExecutionInfoToUI();
         }
@@ -203,6 +203,8 @@ namespace CoreWlcClient
         private void TPExecutionFailed(string message) {
             Log("TPexecutionFailed event received..");
             this.isRunning = false;
+            this.StopExecution();
+            ManualProfileExecutionFailedEvent(message);
         }
 
         private void AllTestExecutionFinished() {
