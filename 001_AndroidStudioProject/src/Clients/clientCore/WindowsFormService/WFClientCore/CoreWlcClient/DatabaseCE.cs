@@ -10,7 +10,7 @@ namespace CoreWlcClient
     public class DatabaseCE
     {
         public static string pathOfAppDataFolder = Utils.getPathOfAppDataFolder();
-        public static string pathOfDB = pathOfAppDataFolder + "\\" + WFSConstants.AGENT_DB_FILE_NAME;
+        public static string pathOfDB = pathOfAppDataFolder + System.IO.Path.DirectorySeparatorChar + WFSConstants.AGENT_DB_FILE_NAME;
         static string password = WFSConstants.DB_PASSWORD;
         static string dbConnection = "Data Source=|DataDirectory|\\" + pathOfDB + ";Password=" + password + ";Max Database Size=1024";
 
@@ -467,6 +467,7 @@ namespace CoreWlcClient
             {
                 Logger.Log("Error in method copyTestProfileToExecutionTable... " + e.Message);
                 Logger.Log(e.StackTrace);
+                executionBean.id = -1;
             }
             finally
             {
