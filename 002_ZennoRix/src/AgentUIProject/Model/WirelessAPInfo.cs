@@ -299,6 +299,17 @@ namespace ZennoRix.Model
                 countrycode = value;
             }
         }
+        public String SupportedDataRates
+        {
+            get
+            {
+                return supporteddatarates;
+            }
+            set
+            {
+                supporteddatarates = value;
+            }
+        }
 
         public int ChannelSegmentZero { get; set; }
         public int ChannelSegmentOne { get; set; }

@@ -217,11 +217,11 @@ namespace ZennoRix.Classes.Lib.Wlan
             if (GetBitValue(data[1], 6))
             {
                 elm.IEDetails = "Use of 40 MHz transmissions restricted/disallowed";
+                settings.is40MHzIntolerant = true;
             }
             else
             {
                 elm.IEDetails = "Use of 40 MHz transmissions unrestricted/allowed";
-                settings.is40MHzIntolerant = true;
             }
             elm.IEDetails = elm.IEName + ": " + elm.IEDetails;
             elm.IEName = ConvertByteToTextFormat(data, 14, 0);
@@ -716,7 +716,7 @@ namespace ZennoRix.Classes.Lib.Wlan
 
                 temp = new IEElement();
                 temp.IEName = "Unicast Cipher Suite type";
-                temp.IEDetails = GetRSNAuthKeyManagementValue(data[offset + 3]);
+                temp.IEDetails = GetGCESuitTypeValue(data[offset + 3]);
                 cipherSuite.IEDetails = cipherSuite.IEDetails + " | " + temp.IEDetails;
                 parentElm.IEDetails = parentElm.IEDetails + " | " + temp.IEDetails;
                 cipherSuite.ChildElements.Add(temp);

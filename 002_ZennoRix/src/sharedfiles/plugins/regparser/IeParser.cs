@@ -21,7 +21,7 @@ namespace ZennoRix.Classes.Lib.Wlan
         /// <summary>
         /// parses IEData
         /// </summary>
-        /// <returns>When IESettings e.g IEs do not contain new settings than returns null</returns>
+        /// <returns>The settings decoded from the IEs; null when there are no IEs</returns>
         public static TypeNSettings Parse(byte[] ies)
         {
             if (ies == null || ies.Length == 0)
@@ -341,10 +341,22 @@ namespace ZennoRix.Classes.Lib.Wlan
             sysData.ChildElements = new ObservableCollection<IEElement>(parsedIESettings.ParsedElements);
             parsedIESettings.ParsedElements = newParsedData;
 
-            if (isParseOnlyRequired)
-                return null;
-
             return parsedIESettings;
+        }
+
+        /// <summary>
+        /// parses the information elements read on XP (xp_scanner output) by joining them into IE bytes
+        /// </summary>
+        public static TypeNSettings ParseForXP(IEnumerable<InformationElement> informationElements)
+        {
+            var ies = new List<byte>();
+            foreach (var informationElement in informationElements)
+            {
+                ies.Add((byte)informationElement.ItsNumber);
+                ies.Add((byte)informationElement.ItsLength);
+                ies.AddRange(informationElement.ItsData);
+            }
+            return Parse(ies.ToArray());
         }
 
         public static IEnumerable<InformationElement> BuildInformationElements(byte[] ies)
@@ -352,7 +364,7 @@ namespace ZennoRix.Classes.Lib.Wlan
             var informationElements = new List<InformationElement>();
             int currentIndex = 0;
 
-            while (currentIndex < ies.Length)
+            while (currentIndex + 1 < ies.Length)
             {
                 InformationElement informationElement;
                 informationElement = new InformationElement();
@@ -625,8 +637,8 @@ namespace ZennoRix.Classes.Lib.Wlan
             //Offset
             ie = new IEElement();
             ie.IEName = "Bitmap Offset";
-            ie.IEDetails = ie.IEName + ": " + BitConverter.ToString(data, 3, 1);
-            ie.IEName = IEUtils.ConvertByteToTextFormat(new byte[] { data[3] }, 1, 6);
+            ie.IEDetails = ie.IEName + ": " + (data[2] >> 1).ToString("X2");
+            ie.IEName = IEUtils.ConvertByteToTextFormat(new byte[] { data[2] }, 1, 6);
             iePayload.ChildElements.Add(ie);
 
             //Virtual Bitmap
@@ -688,7 +700,7 @@ namespace ZennoRix.Classes.Lib.Wlan
             ieBits = new IEElement();
             ieBits.IEName = "Reserved";
             var totalBits = "000" + System.Convert.ToString(data[0], 2).PadLeft(8, '0').Substring(3);
-            ieBits.IEDetails = ieBits.IEName + ": " + string.Format("0x{0:X2}", System.Convert.ToByte(totalBits));
+            ieBits.IEDetails = ieBits.IEName + ": " + string.Format("0x{0:X2}", System.Convert.ToByte(totalBits, 2));
             ieBits.IEName = IEUtils.ConvertByteToTextFormat(data, 3, 4);
             erpElement.ChildElements.Add(ieBits);
         }
@@ -1378,8 +1390,8 @@ namespace ZennoRix.Classes.Lib.Wlan
         {
             parentElm.IEDetails = "Multiple BSSID Index (85)";
             var childIE = new IEElement("BSSID Index", data[0].ToString());
-            var childIE1 = new IEElement("DTIM Period", data[1].ToString());
-            var childIE2 = new IEElement("DTIM Count", data[2].ToString());
+            var childIE1 = new IEElement("DTIM Period", data.Length > 1 ? data[1].ToString() : "Not present");
+            var childIE2 = new IEElement("DTIM Count", data.Length > 2 ? data[2].ToString() : "Not present");
 
             parentElm.ChildElements.Add(childIE);
             parentElm.ChildElements.Add(childIE1);
@@ -1683,25 +1695,18 @@ namespace ZennoRix.Classes.Lib.Wlan
                     {
                         case 2:
                             {
-                                if (!newData.Equals("00:50:F2"))
+                                if (newData.Equals("00:50:F2"))
                                 {
                                     settings.Amendments.Add("e");
                                 }
-                                settings.WPS = "No";
                                 break;
                             }
                         case 4:
                             {
-                                if (string.IsNullOrEmpty(settings.WPS) || "No".Equals(settings.WPS))
-                                { 
-                                    settings.WPS = "Yes";
-                                }
-                                else
-                                    settings.WPS = "No";
+                                settings.WPS = "Yes";
                                 break;
                             }
                         default:
-                            settings.WPS = "No";
                             break;
                     }
                     ie.IEDetails = typeValue.ToString();
@@ -1893,7 +1898,7 @@ namespace ZennoRix.Classes.Lib.Wlan
                 parentElm.IEDetails = parentElm.IEDetails + strValue + " ";
                 if (index == 0)
                 {
-                    ie.IEDetails = ext.ValuesMapping[value];
+                    ie.IEDetails = IEUtils.GetValueFromDictionary(value, ext.ValuesMapping, "Reserved");
                 }
                 else
                 {

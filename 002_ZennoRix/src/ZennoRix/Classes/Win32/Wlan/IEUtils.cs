@@ -476,7 +476,8 @@ namespace ZennoRix.Classes.Lib.Wlan
         {
         {32, "Any"},
         {79, "Outdoor" },
-        {73, "Indoor" }
+        {73, "Indoor" },
+        {4, "Non-country entity" }
         };
 
         public static Dictionary<int, string> WPACipherValues = new Dictionary<int, string>

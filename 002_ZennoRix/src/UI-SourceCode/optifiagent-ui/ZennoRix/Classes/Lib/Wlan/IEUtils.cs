@@ -29,11 +29,11 @@ namespace ZennoRix.Classes.Lib.Wlan
 
             foreach (var HTInfoSubset in HiThroughputInfoConfig)
             {
-                Byte[] subarr = new Byte[] { data[start], data[start + 1] };
+                Byte[] subarr = highThroughputInfoCount == 1 ? new Byte[] { data[start] } : new Byte[] { data[start], data[start + 1] };
 
                 subElm = new IEElement();
                 subElm.IEName = "HT Information Subset (" + highThroughputInfoCount + " of 3)";
-                subElm.IEDetails = String.Format("0x{0:X2}{1:X2}", subarr[0], subarr[1]);
+                subElm.IEDetails = "0x" + BitConverter.ToString(subarr).Replace("-", "");
                 parentElm.ChildElements.Add(subElm);
 
                 PopulateELUsingConfigList(subarr, HTInfoSubset, subElm);
@@ -65,7 +65,7 @@ namespace ZennoRix.Classes.Lib.Wlan
                                 settings.ProtectionMode = "20 MHz";
                                 break;
                             }
-                            if (mappedItem.Value.Equals("non-HT mixed mode"))
+                            if (mappedItem.Value.Trim().Equals("non-HT mixed mode"))
                             {
                                 settings.ProtectionMode = "Non HT Mixed";
                                 break;
@@ -81,7 +81,7 @@ namespace ZennoRix.Classes.Lib.Wlan
                     }
 
                 }
-                start = start + 2;
+                start = start + subarr.Length;
                 highThroughputInfoCount = highThroughputInfoCount + 1;
             }
             Byte[] secondarySubOac = new byte[data.Length - start];
@@ -770,7 +770,7 @@ namespace ZennoRix.Classes.Lib.Wlan
 
         public static void Populate_CapabilitiesInfo_FixedSet(string ssid, IEElement parentElm, byte[] data, string hexData)
         {
-            int fixedval = 0x431;
+            int fixedval = BitConverter.ToUInt16(data, 0);
             var capacityHex = int.Parse(hexData, System.Globalization.NumberStyles.HexNumber);
 
             List<int> bitMaskValues = new List<int>();
