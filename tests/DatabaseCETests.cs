@@ -14,8 +14,7 @@ namespace Tests
         // DatabaseCE takes its file from WFSConstants when its static fields are first touched: point it at a fresh folder first
         static DatabaseCETests()
         {
-            WFSConstants.PROGRAM_DATA_FOLDER_PATH = Path.Combine(Path.GetTempPath(), "agent-db-" + Guid.NewGuid());
-            Utils.copyDBFile();
+            AgentFolder.Init();
         }
 
         private static TestProfileModel SaveProfile(string tpid, string user, Hashtable config)

@@ -11,7 +11,7 @@ namespace Tests
     {
         static MCSIndexUtilsTests()
         {
-            WFSConstants.PROGRAM_DATA_FOLDER_PATH = Path.Combine(Path.GetTempPath(), "mcs-" + Guid.NewGuid());
+            AgentFolder.Init();
         }
 
         [Fact]
