@@ -135,11 +135,11 @@ namespace SpeedTestNet
             foreach (var workerObject in processedDataInfo)
             {
                 var worker = workerObject.Key;
+                doneEvents[threadIndex] = new ManualResetEvent(false);
 
                 var thread = Task.Factory.StartNew(() => worker.ThreadPoolCallBackForDownload(null));
                 tasks.Add(thread);
 
-                doneEvents[threadIndex] = new ManualResetEvent(false);
                 threadIndex++;
             }
 

@@ -1,5 +1,3 @@
-using RestSharp.Authenticators;
-
 namespace SpeedTestNet
 {
     public class TestConfig

@@ -53,12 +53,14 @@ namespace CoreWlcClient
 
             try
             {
+                isTestRunning = true;
                 // start pre config test only if it's not been performed earlier...
                 if (SpeedTestNet.TestConfigSelector.isPreConfigDone() == false)
                 {
                     Log("Preconfig is not yet done so starting preconfig test...");
                     manager = new SpeedTestNet.DownloadManager(serverInUse, SpeedTestNet.TestConfigSelector.getPreConfig());
                     manager.DonePreConfigTestEvent += Manager_DonePreConfigTestEvent;
+                    manager.PreConfigTestFailedEvent += () => DownloadDidFailedWithReason("Unable to perform speed test, please check internet connection and try again.");
 
                     System.Timers.Timer TimeInitiateProbe = new System.Timers.Timer(200);
                     TimeInitiateProbe.Elapsed += (s, e) =>
@@ -74,7 +76,6 @@ namespace CoreWlcClient
                 }
 
                 // Wait until speed test is finished...
-                isTestRunning = true;
                 while (isTestRunning)
                 {
                     try
@@ -94,6 +95,7 @@ namespace CoreWlcClient
                 Log("Speed test finished, preparing data...");
 
                 resultXml = toXml(speedTestResultData);
+                ExeuctionStatus = "finished";
                 Log(resultXml);
             }
             catch (Exception error)

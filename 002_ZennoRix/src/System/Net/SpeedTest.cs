@@ -264,7 +264,6 @@ namespace SpeedTestNet
             {
                 return;
             }
-            UploadDidFinishedEvent();
             double totalTime = (DateTime.Now - startTimeOfAllOperations).TotalSeconds;
             totalElapsedTime = totalTime;
             long size = processedDataInfo.Values.ToList().Sum(item => item.totalData);
@@ -282,7 +281,7 @@ namespace SpeedTestNet
             {
                 ReportFinalSpeedOfTestForUploadEvent(totalSpeed);
             }
-            
+            UploadDidFinishedEvent();
         }
         #endregion
     }
