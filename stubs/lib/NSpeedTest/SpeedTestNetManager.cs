@@ -1,6 +1,6 @@
 // Stand-in for NSpeedTest's SpeedTestNetManager, because no package registry serves the NSpeedTest library.
 // Loads the speed-test servers list (<settings><servers><server host="host:port" name=".." sponsor=".." lat=".." lon=".."/>)
-// from the URL in appSettings "SpeedTestServersUrl"; "nearest" is measured from appSettings "AgentLatitude"/"AgentLongitude".
+// from the URL in appSettings "SpeedTestServersUrl"; "nearest" is measured from the device position in appSettings "GpsPosition" ("lat,lon").
 using System;
 using System.Collections.Generic;
 using System.Configuration;
@@ -44,8 +44,9 @@ namespace NSpeedTest
 
         public static List<Server> GetNearestServers()
         {
-            double lat = ToRadians(ConfigurationManager.AppSettings["AgentLatitude"]);
-            double lon = ToRadians(ConfigurationManager.AppSettings["AgentLongitude"]);
+            string[] position = (ConfigurationManager.AppSettings["GpsPosition"] ?? "0,0").Split(',');
+            double lat = ToRadians(position[0]);
+            double lon = ToRadians(position[1]);
             // haversine term: grows with the great-circle distance
             return (servers ?? GetSpeedTestNetSettings())
                 .OrderBy(s => Math.Pow(Math.Sin((s.Latitude * Math.PI / 180 - lat) / 2), 2)
@@ -60,7 +61,7 @@ namespace NSpeedTest
 
         private static double ToRadians(string degrees)
         {
-            return double.Parse(degrees ?? "0", CultureInfo.InvariantCulture) * Math.PI / 180;
+            return double.Parse(degrees, CultureInfo.InvariantCulture) * Math.PI / 180;
         }
     }
 }

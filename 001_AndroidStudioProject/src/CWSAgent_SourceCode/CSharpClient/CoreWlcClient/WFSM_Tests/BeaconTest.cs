@@ -24,6 +24,7 @@ namespace CoreWlcClient
             sb.AppendLine("<CompletedTime>" + System.DateTime.UtcNow.ToString("MM/dd/yyyy hh:mm:ss tt") + "</CompletedTime>");
             sb.Append("<Message>Windows does not yet support beacon scanning.</Message>");
             sb.Append("</Result>");
+            ExeuctionStatus = "finished";
             return sb.ToString();
         }
 

@@ -30,7 +30,7 @@ namespace CoreWlcClient
             try
             {
                 Ping MyPing = new Ping();
-                String host = "google.com";
+                String host = System.Configuration.ConfigurationManager.AppSettings["InternetCheckHost"] ?? "google.com";
                 int timeout = 1000;
                 pr = MyPing.Send(host, timeout);
             }

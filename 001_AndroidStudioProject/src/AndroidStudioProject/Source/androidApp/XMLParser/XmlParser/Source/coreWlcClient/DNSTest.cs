@@ -38,7 +38,15 @@ namespace CoreWlcClient
                 
                 resolver = new Heijden.DNS.Resolver();
                 
+                try
+                {
               exepResultStr= DigIt(hostToDig, Heijden.DNS.QType.A, Heijden.DNS.QClass.IN);
+                }
+                catch (Exception e)
+                {
+                    exepResultStr = null;
+                    Logger.Log("DNSTest: query failed..." + e.Message);
+                }
 
                 if (String.IsNullOrEmpty(exepResultStr))
                 {
@@ -53,7 +61,7 @@ namespace CoreWlcClient
                 }
             }
 
-            if (!proceedFurther)
+            if (!proceedFurther || hostToDig == null)
             {
                 Logger.Log("DNSTest: DNS Host name is invalid  :" + hostToDig);
                 sb.Append("<Result type=\"" + WFSConstants.DNS_TEST_TYPE + "\">");
