@@ -13,6 +13,8 @@ using ManagedWifi;
 using System.Windows.Forms;
 using System.Collections;
 using System.Management;
+using ZennoRix.Classes.Lib.Wlan;
+using ZennoRix.Model;
 
 namespace CoreWlcClient
 {
@@ -406,8 +408,7 @@ namespace CoreWlcClient
         /// <param name="wlanBssEntry">Object of the WlanBssEntryN class to store the result.</param>
         private static void GetDetailsOfNetwork(WirelessAPInfo ap, Wlan.WlanBssEntryN wlanBssEntry)
         {
-            wlanBssEntry.NSettings = IeParser.Parse(wlanBssEntry.IEs);
-            IeParser.TypeNSettings typeSetting = wlanBssEntry.NSettings;
+            TypeNSettings typeSetting = IeParser.Parse(wlanBssEntry.IEs);
             if (typeSetting.Is40Mhz)
             {
                 ap.ChannelWidth = "40";
@@ -470,9 +471,9 @@ namespace CoreWlcClient
         /// </summary>
         /// <param name="ap">Object of the WirelessAPInfo class to store the result.</param>
         /// <param name="wlanBssEntry">Object of the TypeNSettings class to store the result.</param>
-        private static void GetDetailsOfNetworkXP(WirelessAPInfo ap, IeParser.TypeNSettings wlanBssEntry)
+        private static void GetDetailsOfNetworkXP(WirelessAPInfo ap, TypeNSettings wlanBssEntry)
         {
-            IeParser.TypeNSettings typeSetting = wlanBssEntry;
+            TypeNSettings typeSetting = wlanBssEntry;
             if (typeSetting.Is40Mhz)
             {
                 ap.ChannelWidth = "40";
@@ -616,7 +617,7 @@ namespace CoreWlcClient
             sMr.Add(list);
 
         }
-        private static void populateMaxDataRate(IeParser.TypeNSettings typeSetting, WirelessAPInfo ap)
+        private static void populateMaxDataRate(TypeNSettings typeSetting, WirelessAPInfo ap)
         {
             int numberOfMCSindex = 8;
             int chnlWidth = Convert.ToInt32(ap.ChannelWidth);
@@ -1337,7 +1338,7 @@ namespace CoreWlcClient
 
             try
             {
-                IeParser.TypeNSettings typeSetting = IeParser.ParseForXP(BuildInformationElementsXP(nlist, numb));
+                TypeNSettings typeSetting = IeParser.ParseForXP(BuildInformationElementsXP(nlist, numb));
                 GetDetailsOfNetworkXP(ap, typeSetting);
             }
             catch (Exception)

@@ -1,10 +1,10 @@
 using System;
 using System.Text;
-using WindowsPortal.system;
 using System.Threading;
 using ManagedWifi;
 using System.Windows.Forms;
 using System.Net.NetworkInformation;
+using ZennoRix.Classes.Lib.Wlan;
 
 namespace CoreWlcClient
 {
@@ -99,9 +99,9 @@ namespace CoreWlcClient
                             {
                                 networkInfo.Rssi = network.BaseEntry.rssi.ToString();
                                 networkInfo.Channel = ConvertToChannel(network.BaseEntry.chCenterFrequency);
-                                network.NSettings = IeParser.Parse(network.IEs);
+                                TypeNSettings nSettings = IeParser.Parse(network.IEs);
 
-                                if (network.NSettings.Is40Mhz)
+                                if (nSettings.Is40Mhz)
                                     networkInfo.ChannelWidth = "40";
                                 else
                                     networkInfo.ChannelWidth = "20";
