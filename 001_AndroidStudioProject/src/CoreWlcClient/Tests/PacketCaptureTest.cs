@@ -182,7 +182,7 @@ namespace CoreWlcClient
                     pcapFileName = "" + machineName + "-" + connectedSSID;
                     pcapFileName = "" + pcapFileName + "-" + String.Format("{0:yyyyddMM-hhmmss}", DateTime.UtcNow) +
                         ".cap";
-                    pcapFilePath = "" + pcapFilePath + @"\" + pcapFileName;
+                    pcapFilePath = "" + pcapFilePath + Path.DirectorySeparatorChar + pcapFileName;
                     Log("PacketCaptureHelper: path of cap file is - " + pcapFilePath);
                     //Start packetcap on background thread
                     Thread startPacketCapThread = new Thread(startInBackground)
@@ -499,7 +499,7 @@ namespace CoreWlcClient
                 {
                     exePath = WFSConstants.PROGRAM_FILES_FOLDER_X86;
                 }
-                exePath = exePath + @"\PacketCapture";
+                exePath = exePath + Path.DirectorySeparatorChar + "PacketCapture";
                 string argument = (numberOfPacketToCapture.ToString()) + " \"" + pcapfilePath + "\"";
                 //parameters for netmon api is filepath and number of packets to capture.
                 proc = Experiments.StartProgramUsingDotNet(

@@ -97,7 +97,7 @@ namespace CoreWlcClient
                             string testName = resultDic["test_name"];
                             long resultID = Convert.ToInt64(resultDic["id"]);
                             string xml = resultDic["results"];
-                            if (testName.Equals(WFSConstants.WIRELESS_CAPTURE_TEST_TYPE))
+                            if (xml.StartsWith("<Result type=\"" + WFSConstants.WIRELESS_CAPTURE_TEST_TYPE + "\""))
                             {
                                 bool isDone = RetryUploadToS3(resultID, xml);
                                 if (isDone == false)
@@ -183,7 +183,7 @@ namespace CoreWlcClient
                         DatabaseCE.RemoveResultByID(resultID, null);
                         return false;
                     }
-                    capFilePath = WFSConstants.PROGRAM_DATA_FOLDER_PATH + "\\" + fileName;
+                    capFilePath = WFSConstants.PROGRAM_DATA_FOLDER_PATH + Path.DirectorySeparatorChar + fileName;
                     if (!File.Exists(capFilePath))
                     {
                         Log("Received pcap file does not exist on file system so can't retry...so removing it from db..");
@@ -215,8 +215,7 @@ namespace CoreWlcClient
                     {
                         //check if file size is more than 25MB
 
-                        FileInfo fInfo = new FileInfo(capFilePath);
-                        double fileMb = ((double)fInfo.Length) / (1024 * 1024 * 1.0);
+                        double fileMb = ((double)Convert.ToInt64(doc.SelectSingleNode("//WirelessCapture/FileSize").InnerText)) / (1024 * 1024 * 1.0);
                         Log(" cap file size is " + fileMb + "MB");
                         if (fileMb > 24.9)
                         {
