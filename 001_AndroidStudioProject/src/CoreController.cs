@@ -23,7 +23,7 @@ namespace CoreWlcClient
 
         private int counter = 0;
 
-        private static int TimeInterval = 60;
+        internal static int TimeInterval = 60;
         public bool running = false;
 
         public bool agentDeleteRequested = false;
