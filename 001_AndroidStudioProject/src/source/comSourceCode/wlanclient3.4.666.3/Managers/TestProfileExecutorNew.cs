@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using System.Xml;
 using System.Threading;
-using WirelessTestClient;
 
 namespace CoreWlcClient
 {
@@ -92,13 +91,13 @@ namespace CoreWlcClient
                     string mergedResults = "";                 
                     long rowID = Convert.ToInt64(testProfile.executionID);
                     bool didSendToServer = false;
+                    foreach (WFSMTest test in testsInProfile)
+                    {
+                        mergedResults = mergedResults + test.resultXML; 
+                    }
 
                     if (Properties.Settings.Default.isConnectedToServer && doesAnyPartiallyFinished==false)
                     {
-                        foreach (WFSMTest test in testsInProfile)
-                        {
-                            mergedResults = mergedResults + test.resultXML; 
-                        }
                         StringBuilder myResultData = new StringBuilder();
                         myResultData.Append("<ResultRequest>");
                         myResultData.Append("<UniqueID>" + Properties.Settings.Default.AgentUniqueID + "</UniqueID>");

@@ -1,0 +1,132 @@
+using System.Linq;
+using System.Threading;
+using CoreWlcClient;
+using CoreWlcClient.Models;
+using Xunit;
+using Settings = CoreWlcClient.Properties.Settings;
+
+namespace Tests
+{
+    // The agent's conversation with its manager server, against the stand-in (stubs/ManagerServer)
+    public class ManagerServerTests
+    {
+        const string Agent = "agent-7";
+
+        static ManagerServerTests()
+        {
+            AgentFolder.Init();
+        }
+
+        public ManagerServerTests()
+        {
+            Settings.Default.AgentUniqueID = Agent;
+            Settings.Default.Profile_ID = "manager-tests";
+            Settings.Default.IsActive = false; // keeps BackgroundTaskDemon from running the downloaded profiles
+            Settings.Default.isConnectedToServer = false;
+            Settings.Default.Aagent_Name = "";
+        }
+
+        static string Profile(string id)
+        {
+            return "<!-- profile " + id + " -->\n<TestProfile><ProfileId>" + id + "</ProfileId><ProfileName>GPS " + id + "</ProfileName><Tests><Test><TestId>7</TestId>"
+                + "<TestName>Device GPS</TestName><TestType>Device GPS</TestType><params/></Test></Tests><Configurations><Config name=\"RepeatTimes\" value=\"1\"/></Configurations></TestProfile>";
+        }
+
+        static string State(string more = "")
+        {
+            return "registered=true\nactive=false\nname=Lab agent\nuniqueid=" + Agent + "\n" + more;
+        }
+
+        // Queues an on-demand execution of the downloaded profile, runs it as the agent does and returns the executions kept in the database
+        static TestProfileExecutionModel[] RunProfile(int id)
+        {
+            int execution = DatabaseCE.CopyTestProfileToExecutionTable(id, "ondemand");
+            new TestProfileExecutorNew(execution) { executionMode = "ondemand" }.StartProfileExecution();
+            return DatabaseCE.GetFinishedProfiles("manager-tests").Cast<TestProfileExecutionModel>().ToArray();
+        }
+
+        [Fact]
+        public void ProfilesAreDownloadedIntoTheDatabase()
+        {
+            using (new ManagerStandIn(State(), Profile("901"), Profile("902")).Start())
+            {
+                Assert.True(GetOnDemanData.GetAllTestProfilesFromServer());
+
+                Assert.Equal("GPS 901", DatabaseCE.GetTestProfileByTestProfileID("901").ProfileName);
+                Assert.Contains("<TestType>Device GPS</TestType>", DatabaseCE.GetTestProfileByTestProfileID("902").ProfileData);
+            }
+        }
+
+        [Fact]
+        public void ResultIsPostedToTheServer()
+        {
+            using (ManagerStandIn server = new ManagerStandIn(State(), Profile("911")).Start())
+            {
+                Settings.Default.isConnectedToServer = true;
+                Assert.True(GetOnDemanData.GetAllTestProfilesFromServer());
+
+                Assert.Empty(RunProfile(911));
+
+                string result = Assert.Single(server.Received("result"));
+                Assert.Contains("<UniqueID>" + Agent + "</UniqueID>", result);
+                Assert.Contains("<TestProfileID>911</TestProfileID><Latitude>", result);
+                Assert.Contains("<Result type=\"Device GPS\"><TestID>7</TestID>", result);
+            }
+        }
+
+        [Fact]
+        public void HeartbeatAskingForRefreshReloadsTheProfiles()
+        {
+            using (ManagerStandIn server = new ManagerStandIn(State("refresh=true\n"), Profile("921")).Start())
+            {
+                CoreController core = new CoreController(true) { uniqueId = Agent };
+                PingService ping = new PingService { coreObj = core };
+
+                ping.sendImmediatePing();
+                ping.shutDown();
+
+                Assert.True(core.isRegistered);
+                Assert.True(Settings.Default.isConnectedToServer);
+                Assert.Equal("Lab agent", Settings.Default.Aagent_Name);
+                Assert.Equal("GPS 921", DatabaseCE.GetTestProfileByTestProfileID("921").ProfileName);
+                Assert.Contains("refresh=false", server.State());
+            }
+        }
+
+        [Fact]
+        public void ResultKeptWhileTheServerIsUnreachableIsSentOnceItIsBack()
+        {
+            CoreController.TimeInterval = 1;
+            using (ManagerStandIn server = new ManagerStandIn(State(), Profile("931")).Start())
+            {
+                try
+                {
+                    CoreController core = new CoreController(true) { uniqueId = Agent };
+                    PingService ping = new PingService { coreObj = core };
+                    SendDataService sender = new SendDataService { coreObj = core };
+                    Assert.True(GetOnDemanData.GetAllTestProfilesFromServer());
+                    server.Stop();
+                    ping.sendImmediatePing();
+                    Assert.False(Settings.Default.isConnectedToServer);
+
+                    TestProfileExecutionModel kept = Assert.Single(RunProfile(931));
+                    Assert.Contains("<Result type=\"Device GPS\">", kept.Result);
+                    Thread.Sleep(2000); // SendDataService runs meanwhile
+                    Assert.Single(DatabaseCE.GetFinishedProfiles("manager-tests"));
+
+                    server.Start();
+                    ping.sendImmediatePing();
+                    Assert.True(SpinWait.SpinUntil(() => DatabaseCE.GetFinishedProfiles("manager-tests").Count == 0, 20000));
+                    Assert.Contains("<TestProfileID>931</TestProfileID>", Assert.Single(server.Received("result")));
+                    ping.shutDown();
+                    System.GC.KeepAlive(sender);
+                }
+                finally
+                {
+                    CoreController.TimeInterval = 60;
+                    Settings.Default.isConnectedToServer = false; // the sender stays idle once the test is over
+                }
+            }
+        }
+    }
+}
