@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net.NetworkInformation;
 using System.Windows;
-using System.Windows.Threading;
 
 namespace ZennoRix.Classes.Lib.Wlan
 {
