@@ -23,7 +23,7 @@ cp stubs/gardafen_do_not_delete.txt "$data/"
 cp stubs/lib/ManagedWifi/sample-radio.txt "$bin/wlan-radio.txt"
 
 pids=()
-trap 'kill "${pids[@]}" 2>/dev/null' EXIT
+trap 'kill "${pids[@]}" 2>/dev/null' EXIT INT TERM
 in_ns mono stubs/ManagerServer/bin/Debug/net48/ManagerServer.exe 8443 "$run" & pids+=($!)
 in_ns mono stubs/SpeedTestServer/bin/Debug/net48/SpeedTestServer.exe 47801 47802 "Local Speed Server" Gardafen 52.5 13.4 > "$run/speedtest.log" & pids+=($!)
 in_ns dnsmasq --keep-in-foreground --conf-file=/dev/null --no-resolv --no-hosts --bind-interfaces --listen-address=127.0.0.1 \

@@ -31,6 +31,7 @@ namespace Tests
                 // the program's own ProgramData folder, as Main finds it
                 string folder = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + Path.DirectorySeparatorChar + "Gardafen Agent";
                 Directory.CreateDirectory(folder);
+                File.Delete(Path.Combine(folder, WFSConstants.AGENT_DB_FILE_NAME)); // the agent starts on a fresh database
                 File.WriteAllText(Path.Combine(folder, "gardafen_do_not_delete.txt"), ConfigLines(CoreWlcClient.Properties.Settings.Default.ServerPort));
 
                 Process agent = Process.Start(new ProcessStartInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CoreWlcClient.exe"))

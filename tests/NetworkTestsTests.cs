@@ -23,6 +23,11 @@ namespace Tests
 
     public class NetworkTestsTests
     {
+        static NetworkTestsTests()
+        {
+            AgentFolder.Init();
+        }
+
         // Runs one test as TestProfileNew creates it from the profile XML, and returns its <Result>
         private static XmlElement Run(string type, string name, string paramsXml)
         {

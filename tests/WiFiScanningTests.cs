@@ -12,6 +12,11 @@ namespace Tests
     // The Wi-Fi adapter is the ManagedWifi stand-in's radio file, named by appSettings "WlanRadioFile"
     public class WiFiScanningTests : IDisposable
     {
+        static WiFiScanningTests()
+        {
+            AgentFolder.Init();
+        }
+
         private static readonly string RadioFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ConfigurationManager.AppSettings["WlanRadioFile"]);
 
         // HomeNet: channel 6, HT 40 MHz, WPA2-PSK (CCMP); CafeGuest: channel 11, HT 20 MHz, 802.1X (TKIP)

@@ -327,6 +327,8 @@ namespace CoreWlcClient
                 pingObj.shutDown();
 
             }
+            sendDataObj.shutDown();
+            retryQueueService.shutDown();
         }
 
         public void getAppInfo()
@@ -902,7 +904,7 @@ namespace CoreWlcClient
             ArrayList executions = DatabaseCE.GetQueuedExecutionProfilesByExecutionMode("manual", Properties.Settings.Default.Profile_ID);
             if (executions.Count > 0)
             {
-                int executionId = (int)executions[0];
+                int executionId = (int)executions[executions.Count - 1];
                 Log("Starting exeuction of manual test profile with execution id as " + executionId);
                 ManualTestWillStart();
                 manualTPExecutor = new ManualTestProfileExecutor(executionId);

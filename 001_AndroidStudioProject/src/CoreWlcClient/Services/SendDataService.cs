@@ -15,6 +15,8 @@ namespace CoreWlcClient
 
         private Timer timer;
 
+        private bool stopped;
+
         public SendDataService()
         {
             timer = new Timer(state => sendStoredResults(), null, CoreController.TimeInterval * 1000, Timeout.Infinite);
@@ -40,7 +42,16 @@ namespace CoreWlcClient
             {
                 Log("error while sending stored results - " + ex.ToString());
             }
-            timer.Change(CoreController.TimeInterval * 1000, Timeout.Infinite);
+            if (!stopped)
+            {
+                timer.Change(CoreController.TimeInterval * 1000, Timeout.Infinite);
+            }
+        }
+
+        public void shutDown()
+        {
+            stopped = true;
+            timer.Change(Timeout.Infinite, Timeout.Infinite);
         }
 
         private void sendExecution(TestProfileExecutionModel execution)
