@@ -109,10 +109,14 @@ namespace ManagerServer
             string uid = Field(request, "UniqueID");
             var state = ReadState();
 
+            // The first agent that calls is the one the state file describes; it gets an id if it has none
+            if (state["uniqueid"] == "")
+            {
+                state["uniqueid"] = uid != "" ? uid : Guid.NewGuid().ToString("N");
+                WriteState(state);
+            }
             if (path == "/rest/agent/ping")
             {
-                // The first agent that calls is the one the state file describes; it gets an id if it has none
-                if (state["uniqueid"] == "") state["uniqueid"] = uid != "" ? uid : Guid.NewGuid().ToString("N");
                 if (uid != "" && uid != state["uniqueid"]) { status = 403; return "unknown agent " + uid; }
                 string ping = "<PingResponse><responseStatus>success</responseStatus><UniqueID>" + state["uniqueid"] + "</UniqueID>"
                     + "<IsRegistered>" + state["registered"] + "</IsRegistered><IsActive>" + state["active"] + "</IsActive>"

@@ -508,7 +508,7 @@ namespace CoreWlcClient
         {
             if( wrapper != null)
             {
-                if (wrapper.executionMode == ExecutionMode.auto || wrapper.executingTestProfileType.Equals(ExecutionMode.auto.ToString()))
+                if (wrapper.executionMode == ExecutionMode.auto || ExecutionMode.auto.ToString().Equals(wrapper.executingTestProfileType))
                 {
                     autoTPExecutor = null;
                 }
