@@ -24,12 +24,12 @@ cp stubs/lib/ManagedWifi/sample-radio.txt "$bin/wlan-radio.txt"
 
 pids=()
 trap 'kill "${pids[@]}" 2>/dev/null' EXIT INT TERM
-in_ns mono stubs/ManagerServer/bin/Debug/net48/ManagerServer.exe 8443 "$run" & pids+=($!)
-in_ns mono stubs/SpeedTestServer/bin/Debug/net48/SpeedTestServer.exe 47801 47802 "Local Speed Server" Gardafen 52.5 13.4 > "$run/speedtest.log" & pids+=($!)
-in_ns dnsmasq --keep-in-foreground --conf-file=/dev/null --no-resolv --no-hosts --bind-interfaces --listen-address=127.0.0.1 \
+ip netns exec gfagent mono stubs/ManagerServer/bin/Debug/net48/ManagerServer.exe 8443 "$run" & pids+=($!)
+ip netns exec gfagent mono stubs/SpeedTestServer/bin/Debug/net48/SpeedTestServer.exe 47801 47802 "Local Speed Server" Gardafen 52.5 13.4 > "$run/speedtest.log" & pids+=($!)
+ip netns exec gfagent dnsmasq --keep-in-foreground --conf-file=/dev/null --no-resolv --no-hosts --bind-interfaces --listen-address=127.0.0.1 \
     --port=53535 --address=/agent.gardafen.test/10.77.0.5 --pid-file= 2> "$run/dnsmasq.log" & pids+=($!)
-in_ns moto_server -H 127.0.0.1 -p 5055 > "$run/s3.log" 2>&1 & pids+=($!)
-in_ns nc -dlk 127.0.0.1 13000 & pids+=($!)
+ip netns exec gfagent moto_server -H 127.0.0.1 -p 5055 > "$run/s3.log" 2>&1 & pids+=($!)
+ip netns exec gfagent nc -dlk 127.0.0.1 13000 & pids+=($!)
 sleep 5
 in_ns curl -s -X PUT http://127.0.0.1:5055/gardafen-captures > /dev/null
 cert-sync --quiet --user "$run/localhost.pem"

@@ -71,7 +71,8 @@ namespace Tests
         {
             CryptorEngine cryptor = new CryptorEngine();
             File.WriteAllLines(WFSConstants.PROGRAM_DATA_FOLDER_PATH + "/gardafen_do_not_delete.txt", new[] { "serverhost=localhost",
-                "serverport=" + Settings.Default.ServerPort, "profileid=" + cryptor.Encrypt("commands", true), "pkey=" + cryptor.Encrypt("key-6", true) });
+                "serverport=" + Settings.Default.ServerPort, "profileid=" + cryptor.Encrypt("commands", true), "pkey=" + cryptor.Encrypt("key-6", true),
+                "emailid=" + cryptor.Encrypt("user@lab.test", true) });
             core = new CoreController();
             core.uniqueId = Settings.Default.AgentUniqueID = Agent;
         }
@@ -139,6 +140,33 @@ namespace Tests
             core.ReceivedServiceCommandFromUI((int)ServiceCommands.ReloadUI);
 
             Assert.Contains("<ProfileID>commands</ProfileID>", Received("<InfoType>AgentStatus</InfoType>"));
+        }
+
+        [Fact]
+        public void EmailUsSendsTheMessageTheUiLeftAndTheUiHearsTheAnswer()
+        {
+            string messageFile = WFSConstants.PROGRAM_DATA_FOLDER_PATH + "/email_message.txt";
+            using (ManagerStandIn server = new ManagerStandIn(State).Start())
+            {
+                StartAgent();
+
+                core.ReceivedServiceCommandFromUI((int)ServiceCommands.Email_Us); // no message yet
+                Received("<ResponseStatus>failure</ResponseStatus>");
+
+                File.WriteAllText(messageFile, "The Wi-Fi drops at noon");
+                try
+                {
+                    core.ReceivedServiceCommandFromUI((int)ServiceCommands.Email_Us);
+                    Received("<ResponseStatus>success</ResponseStatus>");
+                }
+                finally
+                {
+                    File.Delete(messageFile);
+                }
+                string email = Assert.Single(server.Received("email"));
+                Assert.Contains("<EmailID>user@lab.test</EmailID>", email);
+                Assert.Contains("<Message>The Wi-Fi drops at noon</Message>", email);
+            }
         }
     }
 }

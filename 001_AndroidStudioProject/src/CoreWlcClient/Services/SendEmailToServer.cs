@@ -1,10 +1,12 @@
 using System;
+using System.IO;
 using System.Security;
 using System.Xml;
 
 namespace CoreWlcClient
 {
-    // Sends the user's e-mail message to the manager server (/rest/agent/email) and keeps its answer for the UI
+    // Sends the user's e-mail message to the manager server (/rest/agent/email) and keeps its answer for the UI;
+    // the UI leaves the message in email_message.txt in the agent's data folder, beside the config file
     public class SendEmailToServer
     {
         public CoreController coreObj;
@@ -13,6 +15,11 @@ namespace CoreWlcClient
         {
             try
             {
+                string messageFile = WFSConstants.PROGRAM_DATA_FOLDER_PATH + "/email_message.txt";
+                if (File.Exists(messageFile))
+                {
+                    coreObj.emailMessage = File.ReadAllText(messageFile);
+                }
                 string request = "<EmailRequest><UniqueID>" + SecurityElement.Escape(coreObj.uniqueId) + "</UniqueID>"
                     + "<ProfileID>" + SecurityElement.Escape(coreObj.profileid) + "</ProfileID>"
                     + "<EmailID>" + SecurityElement.Escape(coreObj.UserEmailId) + "</EmailID>"
