@@ -192,9 +192,12 @@ namespace SpeedTestNet
 
         private void Socket_DownloadSpeedTestStartedEvent(SpeedTestSocket worker)
         {
-            if (tenSecondsTimer == null)
+            lock (processedDataInfo)
             {
-                setupOneSecondTimer();
+                if (tenSecondsTimer == null)
+                {
+                    setupOneSecondTimer();
+                }
             }
         }
 
@@ -252,7 +255,7 @@ namespace SpeedTestNet
             }
 
             data.totalData = downloadedDataLength;
-            data.totalExecutionTime = (long)worker.timeTaken;
+            data.totalExecutionTime = worker.timeTaken;
 
             data.serverURL = serverTouse.Host;
             double speed = (downloadedDataLength / data.totalExecutionTime * 8) / 1000000;

@@ -86,8 +86,11 @@ namespace SpeedTestNet
 
         protected void UpdatedThreadStatus()
         {
-            doneEvents[doneThreadsCount].Set();
-            doneThreadsCount++;
+            lock (processedDataInfo)
+            {
+                doneEvents[doneThreadsCount].Set();
+                doneThreadsCount++;
+            }
         }
         protected void Log(string strToLog)
         {

@@ -82,6 +82,8 @@ namespace SpeedTestNet
         public SpeedTestSocket(Server server, TestConfig cg)
         {
             serverToUse = server;
+            serverIP = server.ipAddress();
+            serverPort = server.Port();
             config = cg;
         }
 
@@ -301,7 +303,8 @@ namespace SpeedTestNet
                     totalSpeedFromSamples += speedSamples[i];
 
                 }
-                totalSpeedFromSamples /= sampledCount;
+                if (sampledCount > 0)
+                    totalSpeedFromSamples /= sampledCount;
 
 
                 speedUsingSamples = totalSpeedFromSamples / 1000000;
@@ -454,7 +457,8 @@ namespace SpeedTestNet
                     totalSpeedFromSamples += speedSamples[i];
 
                 }
-                totalSpeedFromSamples /= sampledCount;
+                if (sampledCount > 0)
+                    totalSpeedFromSamples /= sampledCount;
 
 
                 speedUsingSamples = totalSpeedFromSamples / 1000000;
@@ -497,13 +501,19 @@ namespace SpeedTestNet
                 {
                     String quitMsg = "QUIT\n";
                     senderSock.Send(System.Text.Encoding.ASCII.GetBytes(quitMsg));
-                    senderSock.Close();
-                    senderSock.Dispose();
                 }
             }
             catch (Exception E)
             {
                 logger.Error("unable to terminate socket...", E);
+            }
+            finally
+            {
+                if (senderSock != null)
+                {
+                    senderSock.Close();
+                    senderSock.Dispose();
+                }
             }
             _doneEvent.Set();
         }

@@ -10,6 +10,7 @@ using System.Management;
 using System.Net.NetworkInformation;
 using System.Xml;
 using System.Text;
+using System.Security;
 
 namespace CoreWlcClient
 {
@@ -170,10 +171,12 @@ namespace CoreWlcClient
             string time = "";
             try
             {
-                Ping p = new Ping();
-                PingReply reply = p.Send(address, 1000);
-                if (reply != null)
-                    time = reply.RoundtripTime.ToString();
+                using (Ping p = new Ping())
+                {
+                    PingReply reply = p.Send(address, 1000);
+                    if (reply != null)
+                        time = reply.RoundtripTime.ToString();
+                }
             }
             catch (Exception e)
             {
@@ -403,22 +406,22 @@ namespace CoreWlcClient
             if (!sResult.Status.Equals("success"))
             {
                 yx.Append("<Result type=\"Speed Test\"><Status>failed</Status>");
-                yx.Append("<Message>" + sResult.Status + "</Message>");
+                yx.Append("<Message>" + SecurityElement.Escape(sResult.Status) + "</Message>");
             }
             else
             {
                 yx.Append("<Result type=\"Speed Test\"><Status>success</Status>");
                 yx.Append("<Message>executed successfully</Message>");
             }
-            yx.Append("<TestID>" + testID + "</TestID>");
+            yx.Append("<TestID>" + SecurityElement.Escape(testID) + "</TestID>");
             yx.AppendLine("<CompletedTime>" + string.Format("{0:MM'/'dd'/'yyyy hh:mm:ss tt}", DateTime.UtcNow) + "</CompletedTime>");
-            yx.Append("<SpeedTest><Ssid>" + sResult.SSID + "</Ssid>");
+            yx.Append("<SpeedTest><Ssid>" + SecurityElement.Escape(sResult.SSID) + "</Ssid>");
             yx.Append("<Bssid>" + sResult.BSSID + "</Bssid>");
             yx.Append("<Time>" + sResult.Time.ToString() + "</Time>");
             yx.Append("<Size>" + sResult.Size.ToString() + "</Size>");
             yx.Append("<Speed>" + sResult.Speed + "</Speed>");
             yx.Append("<UploadSpeed>" + sResult.UpSpeed + "</UploadSpeed>");
-            yx.Append("<URL>" + sResult.Url + "</URL>");
+            yx.Append("<URL>" + SecurityElement.Escape(sResult.Url) + "</URL>");
             yx.Append("<Channel>" + sResult.Channel + "</Channel>");
             yx.Append("<SpeedDelay>" + sResult.SpeedDelay + "</SpeedDelay>");
             yx.Append("<GatewayDelay>" + sResult.GatewayDelay + "</GatewayDelay>");

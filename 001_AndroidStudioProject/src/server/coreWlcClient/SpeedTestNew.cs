@@ -11,6 +11,7 @@ using NSpeedTest;
 using NSpeedTest.Models;
 using System.Timers;
 using System.Text;
+using System.Security;
 
 namespace CoreWlcClient
 {
@@ -142,27 +143,27 @@ namespace CoreWlcClient
             StringBuilder yx = new StringBuilder();
 
             yx.Append("<Result type=\"Speed Test\">");
-            yx.Append("<TestID>" + testID + "</TestID>");
+            yx.Append("<TestID>" + SecurityElement.Escape(testID) + "</TestID>");
             yx.AppendLine("<CompletedTime>" + string.Format("{0:MM'/'dd'/'yyyy hh:mm:ss tt}", DateTime.UtcNow) + "</CompletedTime>");
             if (!sResult.Status.Equals("success"))
             {
                 yx.Append("<Status>failed</Status>");
-                yx.Append("<Message>" + sResult.Status + "</Message>");
+                yx.Append("<Message>" + SecurityElement.Escape(sResult.Status) + "</Message>");
             }
             else
             {
                 yx.Append("<Status>success</Status>");
                 yx.Append("<Message>executed successfully</Message>");
 
-                yx.Append("<SpeedTest><Ssid>" + sResult.SSID + "</Ssid>");
+                yx.Append("<SpeedTest><Ssid>" + SecurityElement.Escape(sResult.SSID) + "</Ssid>");
                 yx.Append("<Bssid>" + sResult.BSSID + "</Bssid>");
                 yx.Append("<Time>" + sResult.Time.ToString() + "</Time>");
                 yx.Append("<Size>" + sResult.Size.ToString() + "</Size>");
                 yx.Append("<Speed>" + sResult.Speed + "</Speed>");
                 yx.Append("<UploadSpeed>" + sResult.UpSpeed + "</UploadSpeed>");
-                yx.Append("<URL>" + serverInUse.Host + "</URL>");
-                yx.Append("<ServerName>" + serverInUse.Name + "</ServerName>");
-                yx.Append("<SponsorName>" + serverInUse.Sponsor + "</SponsorName>");
+                yx.Append("<URL>" + SecurityElement.Escape(serverInUse.Host) + "</URL>");
+                yx.Append("<ServerName>" + SecurityElement.Escape(serverInUse.Name) + "</ServerName>");
+                yx.Append("<SponsorName>" + SecurityElement.Escape(serverInUse.Sponsor) + "</SponsorName>");
                 yx.Append("<Channel>" + sResult.Channel + "</Channel>");
                 yx.Append("<SpeedDelay>" + sResult.SpeedDelay + "</SpeedDelay>");
                 yx.Append("<GatewayDelay>" + sResult.GatewayDelay + "</GatewayDelay>");
@@ -262,7 +263,8 @@ namespace CoreWlcClient
                 System.Timers.Timer TimeOutTimerImage = new System.Timers.Timer(1000);
                 TimeOutTimerImage.Elapsed += (s, e) =>
                 {
-                    startUploadTest();
+                    if (!isStopClick)
+                        startUploadTest();
                 };
                 TimeOutTimerImage.AutoReset = false;
                 TimeOutTimerImage.Start();
@@ -292,6 +294,7 @@ namespace CoreWlcClient
                 Log("Unable to perform upload speed test -  " + e.ToString());
                 Log(e.ToString());
                 ExeuctionStatus = "finished";
+                UploadDidFailedWithReason(e.Message);
             }
         }
 

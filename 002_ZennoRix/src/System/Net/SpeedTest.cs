@@ -101,7 +101,7 @@ namespace SpeedTestNet
             {
                 return slowConfigUpload;
             }
-            else if (preSpeed > 4 && preSpeed <= 30)
+            else if (preSpeed >= 4 && preSpeed <= 30)
             {
                 return narrowConfigUpload;
             }
@@ -196,9 +196,12 @@ namespace SpeedTestNet
 
         private void Socket_DownloadSpeedTestStartedEvent(SpeedTestSocket worker)
         {
-            if (tenSecondsTimer == null)
+            lock (processedDataInfo)
             {
-                setupOneSecondTimer();
+                if (tenSecondsTimer == null)
+                {
+                    setupOneSecondTimer();
+                }
             }
         }
         private void Socket_DidFinishDownloadingDataEvent(SpeedTestSocket worker, long downloadedDataLength)
@@ -246,7 +249,7 @@ namespace SpeedTestNet
                 return -1;
             }
             dataInfo.totalData = downloadedDataLength;
-            dataInfo.totalExecutionTime = (long)worker.timeTaken;
+            dataInfo.totalExecutionTime = worker.timeTaken;
             dataInfo.serverURL = serverTouse.Host;
 
             double uploadspeed = ((downloadedDataLength / dataInfo.totalExecutionTime) * 8.0) / (1000 * 1000);
@@ -262,6 +265,11 @@ namespace SpeedTestNet
         {
             if (isCancelled)
             {
+                return;
+            }
+            if (processedDataInfo.Values.ToList().All(item => item.isFailed))
+            {
+                UploadDidFailedWithReasonEvent("Unable to perform speed test, please check internet connection and try again.");
                 return;
             }
             double totalTime = (DateTime.Now - startTimeOfAllOperations).TotalSeconds;

@@ -116,7 +116,7 @@ namespace CoreWlcClient
                    descriptor in TypeDescriptor.GetProperties(this))
                 {
                     builder.AppendLine(String.Format("{0} : {1} ", descriptor.Name,
-                       descriptor.GetValue(this).ToString()));
+                       descriptor.GetValue(this)));
                 }
                 return builder.ToString();
             }
