@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Xml;
 using CoreWlcClient;
+using ZennoRix.Model;
 using Xunit;
 
 namespace Tests
@@ -80,6 +81,65 @@ namespace Tests
             NetworkInfoUtil info = Utils.getConnectedNetworkInfo();
 
             Assert.Equal("HomeNet,00:11:22:33:44:55,-45,6,40", info.ToString());
+        }
+
+        [Fact]
+        public void ConnectedNetworkComesFromTheConnectedAdapterWhenAnotherIsNot()
+        {
+            File.WriteAllText(RadioFile, "interface name=Wi-Fi-USB\n" + TwoAccessPoints);
+
+            NetworkInfoUtil info = Utils.getConnectedNetworkInfo();
+
+            Assert.Equal("HomeNet,00:11:22:33:44:55,-45,6,40", info?.ToString());
+        }
+
+        [Fact]
+        public void ScanListsTheRatesOfEveryStreamCount()
+        {
+            File.WriteAllText(RadioFile, TwoAccessPoints);
+
+            XmlElement result = RunWiFiScanning();
+
+            Dictionary<string, string> homeNet = result.SelectNodes("WifiScanningWrapper/WifiScanning").Cast<XmlNode>().Select(Fields).Single(f => f["SSID"] == "HomeNet");
+            Assert.Equal("2", homeNet["NumberOfStreams"]);
+            Assert.Equal("15, 30, 45, 60, 90, 120, 135, 150, 180, 240, 270, 300", homeNet["SupportedDataRates"]);
+        }
+
+        [Fact]
+        public void XPScanReportsFiveGigahertzChannels()
+        {
+            LinkedList<WirelessAPInfo> aps = NetshUtils.parseWirelessScanResult(
+                "<scan><result><bssid>00:11:22:33:44:55</bssid><ssid>HomeNet</ssid><channel>2437000</channel></result>" +
+                "<result><bssid>00:11:22:33:44:66</bssid><ssid>HomeNet5</ssid><channel>5180000</channel></result>" +
+                "<result><bssid>00:11:22:33:44:77</bssid><ssid>Office5</ssid><channel>5745000</channel></result></scan>", "XP");
+
+            Assert.Equal(new[] { "6", "36", "149" }, aps.Select(ap => ap.Channel).ToArray());
+        }
+
+        // A network name with XML markup characters stays the name in the result document
+        [Fact]
+        public void ScanEscapesTheNetworkName()
+        {
+            File.WriteAllText(RadioFile, TwoAccessPoints.Replace("CafeGuest", "Fish&Chips"));
+
+            XmlElement result = RunWiFiScanning();
+
+            Assert.Equal(new[] { "Fish&Chips", "HomeNet" }, result.SelectNodes("WifiScanningWrapper/WifiScanning").Cast<XmlNode>().Select(ap => Fields(ap)["SSID"]).OrderBy(s => s).ToArray());
+        }
+
+        [Fact]
+        public void ConnectedWiFiEscapesTheNetworkName()
+        {
+            File.WriteAllText(RadioFile, TwoAccessPoints.Replace("HomeNet", "Fish&Chips"));
+            TestProfileNew profile = new TestProfileNew(0);
+            profile.profileDataXML = "<TestProfile><Tests><Test><TestId>8</TestId><TestName>Connected</TestName><TestType>Connected WiFi</TestType></Test></Tests></TestProfile>";
+            profile.parseProfileXml();
+
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml(profile.profileTestList.Single().startExecution());
+
+            Assert.Equal("Fish&Chips", doc.DocumentElement["ConnectedWiFi"]["SSID"].InnerText);
+            Assert.Equal("00:11:22:33:44:55", doc.DocumentElement["ConnectedWiFi"]["BSSID"].InnerText);
         }
     }
 }

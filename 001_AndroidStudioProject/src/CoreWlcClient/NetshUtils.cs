@@ -72,6 +72,7 @@ namespace CoreWlcClient
                 {
 
                 }
+                process.Dispose();
                 return output;
             }
             catch (Exception e)
@@ -92,12 +93,16 @@ namespace CoreWlcClient
             procStartInfo.UseShellExecute = false;
             procStartInfo.CreateNoWindow = true;
 
-            System.Diagnostics.Process process = new System.Diagnostics.Process();
-            process.StartInfo = procStartInfo;
-            process.Start();
+            using (System.Diagnostics.Process process = new System.Diagnostics.Process())
+            {
+                process.StartInfo = procStartInfo;
+                process.Start();
 
 
-            return process.StandardOutput.ReadToEnd();
+                string output = process.StandardOutput.ReadToEnd();
+                process.WaitForExit();
+                return output;
+            }
 
 
         }
@@ -545,7 +550,7 @@ namespace CoreWlcClient
             ArrayList list = new ArrayList();
             for (int stream = 1; stream <= streamsA; stream++)
             {
-                double baseV = getBaseValueForDataRate(streamsA, chnlWidth);
+                double baseV = getBaseValueForDataRate(stream, chnlWidth);
                 double total = 0;
                 double temp = 0;
                 for (int mIndex = 1; mIndex <= numberOfMCSindex; mIndex++)
@@ -580,11 +585,11 @@ namespace CoreWlcClient
                         bool isShortGI = false;
                         if (chnlWidth == 20)
                         {
-                            isShortGI = Convert.ToBoolean(ap.SGI20);
+                            isShortGI = ap.SGI20 == "Yes";
                         }
                         else if (chnlWidth > 20)
                         {
-                            isShortGI = Convert.ToBoolean(ap.SGI40);
+                            isShortGI = ap.SGI40 == "Yes";
                         }
                         if (!isShortGI)
                         {
@@ -625,7 +630,7 @@ namespace CoreWlcClient
             ArrayList list = new ArrayList();
             for (int stream = 1; stream <= typeSetting.Streams; stream++)
             {
-                double baseV = getBaseValueForDataRate(typeSetting.Streams, chnlWidth);
+                double baseV = getBaseValueForDataRate(stream, chnlWidth);
                 double total = 0;
                 double temp = 0;
                 for (int mIndex = 1; mIndex <= numberOfMCSindex; mIndex++)
@@ -1080,7 +1085,9 @@ namespace CoreWlcClient
         {
             try
             {
-                int channel = ((Convert.ToInt32(freq) / 1000) - 2412) / 5 + 1;
+                int frequency = Convert.ToInt32(freq);
+                if (frequency > 5000000 && frequency < 5900000) return ((frequency - 5000000) / 5000).ToString();
+                int channel = ((frequency / 1000) - 2412) / 5 + 1;
                 if (System.Math.Abs(channel) > 100) return "-100";
                 return (channel.ToString() == null) ? "" : channel.ToString();
             }

@@ -123,7 +123,7 @@ namespace CoreWlcClient
                 catch (Exception ex)
                 {
                     Logger.Log("NetworkInfo: Cannot determine - " + ex.ToString());
-                    return null;
+                    continue;
                 }
             }
 

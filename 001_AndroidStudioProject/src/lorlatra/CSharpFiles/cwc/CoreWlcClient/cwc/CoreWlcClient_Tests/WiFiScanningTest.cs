@@ -2,6 +2,7 @@ using System;
 using System.Text;
 using System.Collections.Generic;
 using System.Linq;
+using System.Security;
 using ZennoRix.Model;
 
 namespace CoreWlcClient
@@ -58,7 +59,7 @@ namespace CoreWlcClient
 
                         if (info != null)
                         {
-                            outputResult.AppendLine("<WifiScanning>" + info.ToString() + "</WifiScanning>");
+                            outputResult.AppendLine("<WifiScanning>" + SecurityElement.Escape(info.ToString()) + "</WifiScanning>");
                         }
                     }
 
@@ -96,7 +97,7 @@ namespace CoreWlcClient
             catch (Exception e)
             {
                 Log("Can't process wiress scan test... " + e.ToString());
-                throw e;
+                throw;
             }
             finally
             {

@@ -1,6 +1,7 @@
 using System;
 using System.Text;
 using System.Net.NetworkInformation;
+using System.Security;
 
 namespace CoreWlcClient
 {
@@ -50,9 +51,9 @@ namespace CoreWlcClient
             if (wiFiInfo!=null && !String.IsNullOrEmpty(wiFiInfo.Bssid))
             {
 
-                sb.Append("<SSID>" + wiFiInfo.Ssid + "</SSID>");
+                sb.Append("<SSID>" + SecurityElement.Escape(wiFiInfo.Ssid) + "</SSID>");
                 sb.Append("<BSSID>" + wiFiInfo.Bssid + "</BSSID>");
-                sb.Append("<InterfaceName>" + wiFiInfo.interfaceName + "</InterfaceName>");
+                sb.Append("<InterfaceName>" + SecurityElement.Escape(wiFiInfo.interfaceName) + "</InterfaceName>");
                 sb.Append("<Channel>" + wiFiInfo.Channel + "</Channel>");
                 sb.Append("<ChannelWidth>" + wiFiInfo.ChannelWidth + "</ChannelWidth>");
                 sb.Append("<ChannelBand>" + wiFiInfo.chnnelBand + "</ChannelBand>");
