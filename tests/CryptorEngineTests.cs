@@ -14,5 +14,11 @@ namespace Tests
             Assert.NotEqual("profile-42", cipher);
             Assert.Equal("profile-42", engine.Decrypt(cipher, true));
         }
+
+        [Fact]
+        public void ValueThatCannotBeEncryptedGivesNoCipherText()
+        {
+            Assert.Equal("", new CryptorEngine().Encrypt(null, true)); // e.g. no e-mail address in the config file
+        }
     }
 }

@@ -26,10 +26,10 @@ namespace Tests
             Settings.Default.Aagent_Name = "";
         }
 
-        static string Profile(string id)
+        static string Profile(string id, string test = "<Test><TestId>7</TestId><TestName>Device GPS</TestName><TestType>Device GPS</TestType><params/></Test>")
         {
-            return "<!-- profile " + id + " -->\n<TestProfile><ProfileId>" + id + "</ProfileId><ProfileName>GPS " + id + "</ProfileName><Tests><Test><TestId>7</TestId>"
-                + "<TestName>Device GPS</TestName><TestType>Device GPS</TestType><params/></Test></Tests><Configurations><Config name=\"RepeatTimes\" value=\"1\"/></Configurations></TestProfile>";
+            return "<!-- profile " + id + " -->\n<TestProfile><ProfileId>" + id + "</ProfileId><ProfileName>GPS " + id + "</ProfileName><Tests>" + test
+                + "</Tests><Configurations><Config name=\"RepeatTimes\" value=\"1\"/></Configurations></TestProfile>";
         }
 
         static string State(string more = "")
@@ -37,11 +37,13 @@ namespace Tests
             return "registered=true\nactive=false\nname=Lab agent\nuniqueid=" + Agent + "\n" + more;
         }
 
-        // Queues an on-demand execution of the downloaded profile, runs it as the agent does and returns the executions kept in the database
-        static TestProfileExecutionModel[] RunProfile(int id)
+        // Queues an on-demand execution of the downloaded profile (at a location, as the UI queues one, when fqln is given),
+        // runs it as the agent does and returns the executions kept in the database
+        static TestProfileExecutionModel[] RunProfile(int id, string fqln = null, string locationType = null)
         {
-            int execution = DatabaseCE.CopyTestProfileToExecutionTable(id, "ondemand");
-            new TestProfileExecutorNew(execution) { executionMode = "ondemand" }.StartProfileExecution();
+            TestProfileExecutionModel queued = new TestProfileExecutionModel(DatabaseCE.GetTestProfileByTestProfileID(id.ToString())) { ExecutionMode = "ondemand", Fqln = fqln, LocationType = locationType };
+            DatabaseCE.copyTestProfileToExecutionTable(queued);
+            new TestProfileExecutorNew((int)queued.id) { executionMode = "ondemand" }.StartProfileExecution();
             return DatabaseCE.GetFinishedProfiles("manager-tests").Cast<TestProfileExecutionModel>().ToArray();
         }
 
@@ -65,11 +67,12 @@ namespace Tests
                 Settings.Default.isConnectedToServer = true;
                 Assert.True(GetOnDemanData.GetAllTestProfilesFromServer());
 
-                Assert.Empty(RunProfile(911));
+                Assert.Empty(RunProfile(911, "Hall A & B", "userlocation"));
 
                 string result = Assert.Single(server.Received("result"));
                 Assert.Contains("<UniqueID>" + Agent + "</UniqueID>", result);
                 Assert.Contains("<TestProfileID>911</TestProfileID><Latitude>", result);
+                Assert.Contains("<FQLN>Hall A &amp; B</FQLN><ExecutionMode>userlocation</ExecutionMode>", result);
                 Assert.Contains("<Result type=\"Device GPS\"><TestID>7</TestID>", result);
             }
         }
@@ -109,7 +112,7 @@ namespace Tests
                     ping.sendImmediatePing();
                     Assert.False(Settings.Default.isConnectedToServer);
 
-                    TestProfileExecutionModel kept = Assert.Single(RunProfile(931));
+                    TestProfileExecutionModel kept = Assert.Single(RunProfile(931, "Hall A & B", "userlocation"));
                     Assert.Contains("<Result type=\"Device GPS\">", kept.Result);
                     Thread.Sleep(2000); // SendDataService runs meanwhile
                     Assert.Single(DatabaseCE.GetFinishedProfiles("manager-tests"));
@@ -117,7 +120,9 @@ namespace Tests
                     server.Start();
                     ping.sendImmediatePing();
                     Assert.True(SpinWait.SpinUntil(() => DatabaseCE.GetFinishedProfiles("manager-tests").Count == 0, 20000));
-                    Assert.Contains("<TestProfileID>931</TestProfileID>", Assert.Single(server.Received("result")));
+                    string sent = Assert.Single(server.Received("result"));
+                    Assert.Contains("<TestProfileID>931</TestProfileID>", sent);
+                    Assert.Contains("<FQLN>Hall A &amp; B</FQLN>", sent);
                     ping.shutDown();
                     System.GC.KeepAlive(sender);
                 }
@@ -126,6 +131,36 @@ namespace Tests
                     CoreController.TimeInterval = 60;
                     Settings.Default.isConnectedToServer = false; // the sender stays idle once the test is over
                 }
+            }
+        }
+
+        [Fact]
+        public void ProfileWhoseTestThrowsIsKeptPartialInsteadOfPostedFinished()
+        {
+            string pingWithoutCount = "<Test><TestId>8</TestId><TestName>Ping WAN</TestName><TestType>Ping</TestType><params><param><name>count</name><value></value></param></params></Test>";
+            using (ManagerStandIn server = new ManagerStandIn(State(), Profile("941", pingWithoutCount)).Start())
+            {
+                Settings.Default.isConnectedToServer = true;
+                Assert.True(GetOnDemanData.GetAllTestProfilesFromServer());
+
+                TestProfileExecutionModel kept = Assert.Single(RunProfile(941));
+                DatabaseCE.RemoveResultsByExecutionID(kept.id, null);
+                DatabaseCE.removeExecutedProfileByID(kept.id);
+                Assert.Equal("partial_finished", kept.ProfileStatus);
+                Assert.Empty(server.Received("result"));
+            }
+        }
+
+        [Fact]
+        public void ResultAtALocationWithoutLocationTypeIsDroppedNotPosted()
+        {
+            using (ManagerStandIn server = new ManagerStandIn(State(), Profile("951")).Start())
+            {
+                Settings.Default.isConnectedToServer = true;
+                Assert.True(GetOnDemanData.GetAllTestProfilesFromServer());
+
+                Assert.Empty(RunProfile(951, "Hall A", ""));
+                Assert.Empty(server.Received("result"));
             }
         }
     }

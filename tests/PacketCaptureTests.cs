@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Configuration;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -26,10 +27,14 @@ namespace Tests
         public void CaptureIsUploadedToS3()
         {
             long id = QueueCapture(null);
+            string radio = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ConfigurationManager.AppSettings["WlanRadioFile"]);
+            File.WriteAllText(radio, "interface name=Wi-Fi\nconnected ssid=R&D bssid=00:11:22:33:44:55 channel=6 quality=90 txrate=300000 phy=7 auth=RSNA_PSK\n");
             WithS3(() =>
             {
                 RunProfile(id);
+                File.Delete(radio);
                 XmlDocument result = Result(id);
+                Assert.Equal("R&D", result.SelectSingleNode("//SSID").InnerText);
                 Assert.Equal("4", result.SelectSingleNode("//CapturedPacketCount").InnerText);
                 string url = result.SelectSingleNode("//S3URL").InnerText;
                 Assert.StartsWith(S3 + "/" + ConfigurationManager.AppSettings["S3BucketName"] + "/capture-tests/", url);

@@ -351,9 +351,11 @@ namespace CoreWlcClient
             {
                 string pathofser = this.pathofser;
                 XmlSerializer serializer = new XmlSerializer(typeof(string));
-                Stream reader = new FileStream(pathofser, FileMode.Open, FileAccess.Read);
-                string o = (string)serializer.Deserialize(reader);
-                reader.Close();
+                string o;
+                using (Stream reader = new FileStream(pathofser, FileMode.Open, FileAccess.Read))
+                {
+                    o = (string)serializer.Deserialize(reader);
+                }
                 string[] u = o.Split(';');
                 foreach (string u1 in u)
                 {
@@ -366,9 +368,11 @@ namespace CoreWlcClient
                 {
                     pathofser = this.backupSer;
                     XmlSerializer serializer1 = new XmlSerializer(typeof(string));
-                    Stream reader1 = new FileStream(pathofser, FileMode.Open, FileAccess.Read);
-                    string o1 = (string)serializer1.Deserialize(reader1);
-                    reader1.Close();
+                    string o1;
+                    using (Stream reader1 = new FileStream(pathofser, FileMode.Open, FileAccess.Read))
+                    {
+                        o1 = (string)serializer1.Deserialize(reader1);
+                    }
                     string[] u11 = o1.Split(';');
                     foreach (string u1 in u11)
                     {

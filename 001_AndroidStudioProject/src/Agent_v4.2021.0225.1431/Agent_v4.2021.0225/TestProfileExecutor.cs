@@ -56,6 +56,7 @@ namespace CoreWlcClient
                     catch (Exception ex)
                     {
                         Logger.Log("Failed test ->" + ex);
+                        failed_flag = true;
                     }
 
                     try

@@ -61,7 +61,7 @@ namespace CoreWlcClient
 			} 
 			catch (Exception e) 
 			{
-				return e.Message;
+				return "";
 			}
 		}
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Security;
 using System.Text;
 using System.Threading;
 using System.Xml;
@@ -62,16 +63,16 @@ namespace CoreWlcClient
                 results.Append(result["results"]);
             }
             StringBuilder request = new StringBuilder("<ResultRequest>");
-            request.Append("<UniqueID>" + Properties.Settings.Default.AgentUniqueID + "</UniqueID>");
-            request.Append("<ProfileID>" + Properties.Settings.Default.Profile_ID + "</ProfileID>");
-            request.Append("<ProfileKey>" + Properties.Settings.Default.Profile_Key + "</ProfileKey>");
-            request.Append("<TestProfileID>" + execution.TestProfileID + "</TestProfileID>");
+            request.Append("<UniqueID>" + SecurityElement.Escape(Properties.Settings.Default.AgentUniqueID) + "</UniqueID>");
+            request.Append("<ProfileID>" + SecurityElement.Escape(Properties.Settings.Default.Profile_ID) + "</ProfileID>");
+            request.Append("<ProfileKey>" + SecurityElement.Escape(Properties.Settings.Default.Profile_Key) + "</ProfileKey>");
+            request.Append("<TestProfileID>" + SecurityElement.Escape(execution.TestProfileID) + "</TestProfileID>");
             request.Append("<Latitude>" + execution.Latitude + "</Latitude>");
             request.Append("<Longitude>" + execution.Longitude + "</Longitude>");
             if (!String.IsNullOrEmpty(execution.Fqln))
             {
-                request.Append("<FQLN>" + execution.Fqln + "</FQLN>");
-                request.Append("<ExecutionMode>" + execution.LocationType + "</ExecutionMode>");
+                request.Append("<FQLN>" + SecurityElement.Escape(execution.Fqln) + "</FQLN>");
+                request.Append("<ExecutionMode>" + SecurityElement.Escape(execution.LocationType) + "</ExecutionMode>");
             }
             else
             {

@@ -9,6 +9,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Xml;
+using System.Security;
 
 namespace CoreWlcClient
 {
@@ -137,6 +138,7 @@ namespace CoreWlcClient
             catch (Exception e)
             {
                 Logger.Log("Exception in method parseXml " + e.ToString());
+                throw;
             }
         }
 
@@ -164,6 +166,7 @@ namespace CoreWlcClient
                 {
                     Log("PacketCapture: Can't parse input xml [" + helper.TestXMLData + "] \n" + e.Message);
                     captureDidFailed("Can't parse input xml: " + e.Message);
+                    return outputXML;
                 }
                 try
                 {
@@ -180,7 +183,7 @@ namespace CoreWlcClient
                     connectedSSID = connectedSSID.Replace(' ', '-');
                     connectedSSID = Regex.Replace(connectedSSID.ToLower(), @"[^0-9a-zA-Z]+", "");
                     pcapFileName = "" + machineName + "-" + connectedSSID;
-                    pcapFileName = "" + pcapFileName + "-" + String.Format("{0:yyyyddMM-hhmmss}", DateTime.UtcNow) +
+                    pcapFileName = "" + pcapFileName + "-" + String.Format("{0:yyyyddMM-HHmmss}", DateTime.UtcNow) +
                         ".cap";
                     pcapFilePath = "" + pcapFilePath + Path.DirectorySeparatorChar + pcapFileName;
                     Log("PacketCaptureHelper: path of cap file is - " + pcapFilePath);
@@ -324,7 +327,7 @@ namespace CoreWlcClient
             NetworkInfoUtil ninfo = Utils.getConnectedNetworkInfo();
             if (ninfo != null)
             {
-                builder.Append("<SSID>" + ninfo.Ssid + "</SSID>");
+                builder.Append("<SSID>" + SecurityElement.Escape(ninfo.Ssid) + "</SSID>");
                 builder.Append("<BSSID>" + ninfo.Bssid + "</BSSID>");
                 builder.Append("<Channel>" + ninfo.Channel + "</Channel>");
                 builder.Append("<ChannelWidth>" + ninfo.ChannelWidth + "</ChannelWidth>");

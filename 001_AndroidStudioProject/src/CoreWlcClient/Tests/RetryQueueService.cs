@@ -204,7 +204,7 @@ namespace CoreWlcClient
                     }
                     Log(" Uploaded to S3 -" + finalS3URL);
                 }
-                if (finalS3URL != null)
+                if (!doesNotUploadedToS3 && finalS3URL != null)
                 {
                     AddChildNode(doc, "WirelessCapture", "S3URL", finalS3URL);
                 }

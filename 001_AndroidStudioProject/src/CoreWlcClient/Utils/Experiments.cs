@@ -16,7 +16,10 @@ namespace CoreWlcClient
         // Ctrl-C to the program: SIGINT on this platform
         public static void StopProgramByAttachingToItsConsoleAndIssuingCtrlCEvent(Process proc)
         {
-            Process.Start("kill", "-INT " + proc.Id).WaitForExit();
+            using (Process kill = Process.Start("kill", "-INT " + proc.Id))
+            {
+                kill.WaitForExit();
+            }
         }
     }
 }

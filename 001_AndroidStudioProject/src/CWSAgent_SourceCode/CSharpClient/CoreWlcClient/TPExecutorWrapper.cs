@@ -66,6 +66,7 @@ namespace CoreWlcClient
 				{
 					Log("startExecution starting first run of the auto test profile..");
 					SetupAutoProfileForExecution();										
+					if (TPExecutionID == -1) return;	// already stopped and reported by the setup
 				}
 				else if (executionMode == ExecutionMode.ondemand)
 				{

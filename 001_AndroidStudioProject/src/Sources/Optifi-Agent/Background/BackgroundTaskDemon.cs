@@ -35,7 +35,7 @@ namespace CoreWlcClient
 
         private BackgroundTaskDemon()
         {
-            otherTPExecutorsList = new ArrayList();
+            otherTPExecutorsList = ArrayList.Synchronized(new ArrayList());
         }
 
         public void ShutdownDemon()
@@ -44,7 +44,7 @@ namespace CoreWlcClient
             StopProfileSchedulerTimer();
             StopAutoTPExecutor();
             StopOndemandTPExecutor();
-            foreach (TPExecutionWrapper executor in otherTPExecutorsList)
+            foreach (TPExecutionWrapper executor in otherTPExecutorsList.ToArray())
             {
                 executor.StopExecution();
             }
@@ -80,7 +80,7 @@ namespace CoreWlcClient
         {
             Log("***************** timerAwakeToSetupScheduleProfilesForNextDay **************** ");
 
-            foreach (TPExecutionWrapper executor in otherTPExecutorsList)
+            foreach (TPExecutionWrapper executor in otherTPExecutorsList.ToArray())
             {
                 Log("rescheduling profiles for today. Cancelling old exeuction of TPE named " + executor.executingTestProfileName);
                 executor.StopExecution();
@@ -348,7 +348,7 @@ namespace CoreWlcClient
 
                 //convert the execution thread collection to hashtable
                 Hashtable executorThreadTable = new Hashtable();
-                foreach (TPExecutionWrapper wrapper in otherTPExecutorsList)
+                foreach (TPExecutionWrapper wrapper in otherTPExecutorsList.ToArray())
                 {
                     executorThreadTable.Add(wrapper.executingServerTPID.ToString() ?? "", wrapper);
                 }
@@ -422,7 +422,7 @@ namespace CoreWlcClient
                         Log("\n***********************************");
                         Log("ProcessProfileRefreshData - either auto or currently executing test profile is updated so rescheduling all as it won't have side effect");
                         Log("\n***********************************");
-                        foreach (TPExecutionWrapper executor in otherTPExecutorsList)
+                        foreach (TPExecutionWrapper executor in otherTPExecutorsList.ToArray())
                         {
                             executor.StopExecution();
                         }
@@ -546,7 +546,7 @@ namespace CoreWlcClient
         private ArrayList GetNameOfExecutingTestProfiles()
         {
             ArrayList executingNames = new ArrayList();
-            foreach (TPExecutionWrapper wrapper in otherTPExecutorsList)
+            foreach (TPExecutionWrapper wrapper in otherTPExecutorsList.ToArray())
             {
                 if (wrapper.isActiveAndExecuting())
                 {
@@ -558,7 +558,7 @@ namespace CoreWlcClient
 
         private void ChangePauseStatusOfScheduledProfiles(bool shouldPuase)
         {
-            foreach (TPExecutionWrapper wrapper in otherTPExecutorsList)
+            foreach (TPExecutionWrapper wrapper in otherTPExecutorsList.ToArray())
             {
                 if (wrapper.isActiveAndExecuting())
                 {

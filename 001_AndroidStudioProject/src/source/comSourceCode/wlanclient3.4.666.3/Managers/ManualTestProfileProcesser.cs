@@ -55,7 +55,7 @@ namespace CoreWlcClient
             catch(Exception e)
             {
                 Log("Unable to setup manual test profile execution...." + e.Message);
-                this.ManualProfileExecutionFinishedEvent();
+                this.ManualProfileExecutionFailedEvent(e.Message);
             }
         }
 
@@ -92,6 +92,7 @@ namespace CoreWlcClient
                 {
                     executionInterval = 60;
                 }
+                executionIntervalInSeconds = executionInterval;
 
                 executionRepeatTimer = new System.Timers.Timer();
                 executionRepeatTimer.Elapsed += new System.Timers.ElapsedEventHandler(startProfileExecution);

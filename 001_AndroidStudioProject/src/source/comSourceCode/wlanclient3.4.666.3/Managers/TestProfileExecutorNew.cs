@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Security;
 using System.Text;
 using System.Xml;
 using System.Threading;
@@ -76,6 +77,8 @@ namespace CoreWlcClient
                     catch (Exception ex)
                     {
                         Log("Test Failed test ->" + ex.ToString());
+                        doesAnyPartiallyFinished = true;
+                        TestDidFailedEvent(test);
                     }
                     try
                     {
@@ -100,21 +103,23 @@ namespace CoreWlcClient
                     {
                         StringBuilder myResultData = new StringBuilder();
                         myResultData.Append("<ResultRequest>");
-                        myResultData.Append("<UniqueID>" + Properties.Settings.Default.AgentUniqueID + "</UniqueID>");
-                        myResultData.Append("<ProfileID>" + Properties.Settings.Default.Profile_ID + "</ProfileID>");
-                        myResultData.Append("<ProfileKey>" + Properties.Settings.Default.Profile_Key + "</ProfileKey>");
+                        myResultData.Append("<UniqueID>" + SecurityElement.Escape(Properties.Settings.Default.AgentUniqueID) + "</UniqueID>");
+                        myResultData.Append("<ProfileID>" + SecurityElement.Escape(Properties.Settings.Default.Profile_ID) + "</ProfileID>");
+                        myResultData.Append("<ProfileKey>" + SecurityElement.Escape(Properties.Settings.Default.Profile_Key) + "</ProfileKey>");
                         myResultData.Append("<TestProfileID>" + this.testProfile.testProfileID.ToString() + "</TestProfileID>");
                         myResultData.Append("<Latitude>" + Properties.Settings.Default.Latitude + "</Latitude>");
                         myResultData.Append("<Longitude>" + Properties.Settings.Default.Longitude + "</Longitude>");
                         if (!String.IsNullOrEmpty(this.testProfile.fqlnValue))
                         {
-                            myResultData.Append("<FQLN>" + this.testProfile.fqlnValue + "</FQLN>");
-                            myResultData.Append("<ExecutionMode>" + this.testProfile.locationType + "</ExecutionMode>");
+                            myResultData.Append("<FQLN>" + SecurityElement.Escape(this.testProfile.fqlnValue) + "</FQLN>");
+                            myResultData.Append("<ExecutionMode>" + SecurityElement.Escape(this.testProfile.locationType) + "</ExecutionMode>");
                             if (String.IsNullOrEmpty(this.testProfile.locationType))
                             {
                                 Log("Invalid location type (empty) is received so not processing this result and deleting from database.");
                                 DatabaseCE.RemoveResultsByExecutionID(rowID, null);
                                 DatabaseCE.removeExecutedProfileByID(rowID);
+                                this.AllTestExecutionFinishedEvent();
+                                return;
                             }
                         }
                         else

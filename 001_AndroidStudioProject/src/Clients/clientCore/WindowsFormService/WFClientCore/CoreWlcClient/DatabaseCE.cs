@@ -91,7 +91,7 @@ namespace CoreWlcClient
                 if (profileID != null) AddTextParameter(cmd, "@ProfileID", profileID);
                 cmd.ExecuteNonQuery();
 
-                queryForDelete = "delete from profile_config_details";
+                queryForDelete = "delete from profile_config_details where test_profile_id not in (select profile_id from profile_detail)";
                 cmd = new SqlCeCommand(queryForDelete, conn);
                 cmd.ExecuteNonQuery();
 
@@ -171,10 +171,11 @@ namespace CoreWlcClient
 
                 cmd.ExecuteNonQuery();
                 Hashtable profileConfig = tpm.profileConfig;
-                if (profileConfig != null && profileConfig.Count > 0)
+                if (profileConfig != null && profileConfig.Count > 0 && profileConfig[WFSConstants.SCHEDULED_REPEAT] != null)
                 {
                     foreach (DictionaryEntry entry in (Hashtable)profileConfig[WFSConstants.SCHEDULED_REPEAT])
                     {
+                        cmd.Dispose();
                         cmd = new SqlCeCommand("insert into profile_config_details (test_profile_id,prop_type,prop_name,prop_value) values (@TestProfileID,'" + WFSConstants.SCHEDULED_REPEAT + "',@PropName,@PropValue);", conn);
                         AddTextParameter(cmd, "@TestProfileID", tpm.ProfileID);
                         AddTextParameter(cmd, "@PropName", entry.Key);
@@ -353,6 +354,8 @@ namespace CoreWlcClient
                 //retrying 5 times
                 for (int retryCount = 0; retryCount < 5; retryCount++)
                 {
+                    if (reader != null) reader.Close();
+                    if (cmd != null) cmd.Dispose();
                     cmd = new SqlCeCommand(query, conn);
                     AddTextParameter(cmd, "@ProfileID", profileid);
                     reader = cmd.ExecuteReader();
@@ -1217,6 +1220,7 @@ namespace CoreWlcClient
                     int serverTPID = (int)serverTPIDs[i];
 
                     TestProfileModel tpModel = DatabaseCE.GetTestProfileByTestProfileID(serverTPID.ToString());
+                    if (tpModel == null) continue;
 
                     Hashtable profileConfig = tpModel.profileConfig;
 

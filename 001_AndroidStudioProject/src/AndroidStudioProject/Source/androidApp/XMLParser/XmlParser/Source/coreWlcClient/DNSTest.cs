@@ -5,6 +5,7 @@ using System.Text;
 using Heijden.DNS;
 using System.Diagnostics;
 using System.Xml;
+using System.Security;
 
 namespace CoreWlcClient
 {
@@ -161,7 +162,7 @@ namespace CoreWlcClient
 
             if (wiFiInfo!=null && !String.IsNullOrEmpty(wiFiInfo.Bssid))
             {
-                sb.Append("<SSID>" + wiFiInfo.Ssid + "</SSID>");
+                sb.Append("<SSID>" + SecurityElement.Escape(wiFiInfo.Ssid) + "</SSID>");
                 sb.Append("<BSSID>" + wiFiInfo.Bssid + "</BSSID>");
                 sb.Append("<Channel>" + wiFiInfo.Channel + "</Channel>");
                 sb.Append("<ChannelWidth>" + wiFiInfo.ChannelWidth + "</ChannelWidth>");

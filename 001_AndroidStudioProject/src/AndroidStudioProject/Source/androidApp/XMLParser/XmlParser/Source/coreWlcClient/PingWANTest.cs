@@ -2,6 +2,7 @@ using System;
 
 using System.Text;
 using System.Xml;
+using System.Security;
 
 namespace CoreWlcClient
 {
@@ -72,7 +73,7 @@ namespace CoreWlcClient
                         resultXml += "<TotalNumberOfSentPackets>" + res.totalNumberOfSentPackets.ToString() + "</TotalNumberOfSentPackets>";
                         if (wiFiInfo != null && !String.IsNullOrEmpty(wiFiInfo.Bssid))
                         {
-                            resultXml += "<SSID>" + wiFiInfo.Ssid + "</SSID>";
+                            resultXml += "<SSID>" + SecurityElement.Escape(wiFiInfo.Ssid) + "</SSID>";
                             resultXml += "<BSSID>" + wiFiInfo.Bssid + "</BSSID>";
                             resultXml += "<Channel>" + wiFiInfo.Channel + "</Channel>";
                             resultXml += "<ChannelWidth>" + wiFiInfo.ChannelWidth + "</ChannelWidth>";
