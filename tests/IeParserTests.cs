@@ -1,3 +1,5 @@
+using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Xunit;
@@ -15,6 +17,11 @@ namespace Tests
         static IEElement Element(TypeNSettings settings, int id)
         {
             return settings.ParsedElements[0].ChildElements.First(e => e.ID == id.ToString());
+        }
+
+        static string Field(IEElement element, string group, string name)
+        {
+            return element.ChildElements.First(e => e.IEName == group).ChildElements.Select(e => e.IEDetails).First(d => d != null && d.StartsWith(name + ":"));
         }
 
         [Fact]
@@ -45,6 +52,53 @@ namespace Tests
             Assert.Equal(2, settings.Streams);
             Assert.Equal(1, settings.SecondaryChannelOffset);
             Assert.Equal("Non HT Mixed", settings.ProtectionMode);
+        }
+
+        [Fact]
+        public void HtTxStreamsAndExtendedCapabilitiesUseStandardBits()
+        {
+            var htCaps = new byte[26];
+            htCaps[3] = 0xFF;
+            htCaps[15] = 0x0B;          // Tx MCS set defined, Tx/Rx not equal, Tx streams field 2
+            htCaps[20] = 0x09;          // MCS feedback 1 (reserved), RD responder
+            var ht = Element(IeParser.Parse(IE(45, htCaps)), 45);
+            Assert.Equal("Maximum Number of Tx Spatial Streams Supported: 3 spatial stream", Field(ht, "Rx Supported Modulation and Coding Scheme Set", "Maximum Number of Tx Spatial Streams Supported"));
+            Assert.Equal("MCS Feedback capability: Reserved", Field(ht, "HT Extended Capabilities", "MCS Feedback capability"));
+            Assert.Equal("High Throughput: Not supported", Field(ht, "HT Extended Capabilities", "High Throughput"));
+            Assert.Equal("Reverse Direction Responder: Supported", Field(ht, "HT Extended Capabilities", "Reverse Direction Responder"));
+        }
+
+        [Fact]
+        public void ConfigFieldsAreReadAcrossBytesAndAboveFourBits()
+        {
+            var data = new byte[] { 0xA8, 0x02 };
+            Assert.Equal("Width: 0x2A", IEUtils.GetIEElementFromIEConfig(new BitArray(data), new IEConfigObject { Name = "Width", BitLength = 6 }, 2, data).IEDetails);
+
+            var parent = new IEElement();
+            IEUtils.PopulateELUsingConfigList(new byte[] { 0xC0, 0x03 }, new List<IEConfigObject>
+            {
+                new IEConfigObject { Name = "Low", BitLength = 6, OutputFormat = "int" },
+                new IEConfigObject { Name = "Spanning", BitLength = 4, OutputFormat = "int" }
+            }, parent);
+            Assert.Equal("Spanning: 15", parent.ChildElements[1].IEDetails);
+        }
+
+        [Fact]
+        public void Utf8SsidIsKept()
+        {
+            Assert.Equal("Café", IeParser.Parse(IE(0, Encoding.UTF8.GetBytes("Café"))).SSID);
+        }
+
+        [Fact]
+        public void NontransmittedProfileKeepsTransmittingApSecurity()
+        {
+            var rsn = IE(48, 1, 0, 0x00, 0x0F, 0xAC, 4, 1, 0, 0x00, 0x0F, 0xAC, 4, 1, 0, 0x00, 0x0F, 0xAC, 2, 0, 0);
+            var profile = IE(48, 1, 0, 0x00, 0x0F, 0xAC, 2, 1, 0, 0x00, 0x0F, 0xAC, 2, 1, 0, 0x00, 0x0F, 0xAC, 1);
+            var multipleBssid = IE(71, new byte[] { 3, 0, (byte)profile.Length }.Concat(profile).ToArray());
+            var settings = IeParser.Parse(rsn.Concat(multipleBssid).ToArray());
+            Assert.Equal("AES (CCM)", settings.GCE);
+            Assert.Equal("AES (CCM)", settings.PCE);
+            Assert.Equal("PSK", settings.FirstAKM);
         }
 
         [Fact]

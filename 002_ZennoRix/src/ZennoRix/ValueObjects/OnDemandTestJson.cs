@@ -10,7 +10,7 @@ namespace ZennoRix.ValueObjects
 		public string connectID { get; set; }
 		public string testStatus { get; set; }
 
-		public string ToString()
+		public override string ToString()
 		{
 			return "id=" + id + " connectID=" + connectID + " runDNS=" + runDNS + " runPing=" + runPing
 				+ " runSpeed=" + runSpeed + " runScan=" + runScan;

@@ -113,7 +113,7 @@ namespace ZennoRix.Classes.Lib.Wlan
             {
                 intValue = bits[bitOffset] ? 1 : 0;
             }
-            else if (bitLength >= 2 && bitLength <= 4)
+            else if (bitLength >= 2)
             {
                 strValue = "";
                 for (int i = bitLength - 1; i >= 0; i--)
@@ -128,7 +128,7 @@ namespace ZennoRix.Classes.Lib.Wlan
                 paramValue = config.ValuesMapping[intValue];
 
             if (paramValue == null)
-                paramValue = string.Format("0x{0:X2}", Convert.ToByte(intValue));
+                paramValue = string.Format("0x{0:X2}", intValue);
 
             if (debug)
                 _logger.Debug("StrValue=" + strValue + ", intValue=" + intValue.ToString() + " paramValue=" + paramValue);
@@ -223,7 +223,7 @@ namespace ZennoRix.Classes.Lib.Wlan
                     {
                         strValue = "";
                         for (int i = bitLength - 1; i >= 0; i--)
-                            strValue += GetBitValue(currentByte, bitInByte + i) ? "1" : "0";
+                            strValue += GetBitValue(data[(bitPosition + i) / 8], (bitPosition + i) % 8) ? "1" : "0";
                     }
                     else
                     {
@@ -262,8 +262,8 @@ namespace ZennoRix.Classes.Lib.Wlan
                     else
                     {
                         string bits = "";
-                        for (int i = 0; i < bitLength; i++)
-                            bits += GetBitValue(data[byteIndex], bitPosition + i) ? "1" : "0";
+                        for (int i = bitLength - 1; i >= 0; i--)
+                            bits += GetBitValue(data[(bitPosition + i) / 8], (bitPosition + i) % 8) ? "1" : "0";
                         paramValue = Convert.ToUInt32(bits, 2).ToString();
                     }
                 }
@@ -284,7 +284,7 @@ namespace ZennoRix.Classes.Lib.Wlan
             string ssid = "[Hidden]";
             try
             {
-                ssid = Encoding.ASCII.GetString(data);
+                ssid = Encoding.UTF8.GetString(data);
                 ssid = ssid.Trim('\0');
             }
             catch (Exception ex)

@@ -308,7 +308,7 @@ namespace ZennoRix.Classes.Lib.Wlan
             //Reserved
             elm = new IEElement();
             elm.IEName = "Reserved";
-            bitMask = (GetBitValue(data, 5) ? "1" : "0") + (GetBitValue(data, 6) ? "1" : "0") + (GetBitValue(data, 7) ? "1" : "0");
+            bitMask = (GetBitValue(data, 7) ? "1" : "0") + (GetBitValue(data, 6) ? "1" : "0") + (GetBitValue(data, 5) ? "1" : "0");
             bitMask = bitMask.PadLeft(8, '0');
             elm.IEDetails = elm.IEName + ": " + elm.IEDetails + string.Format("0x{0:X2}", Convert.ToByte(bitMask, 2));
             elm.IEName = ConvertByteToTextFormat(new byte[] { data }, 5, 2);
@@ -391,8 +391,8 @@ namespace ZennoRix.Classes.Lib.Wlan
                 elm.ChildElements.Add(mcsChildElm);
                 //Bitmask value bits 33-38
                 mcsChildElm = new IEElement();
-                string stmp = Convert.ToString(rxMaskSet[0], 2);
-                stmp = "0" + stmp.Substring(1, stmp.Length - 1) + "0";
+                string stmp = Convert.ToString(rxMaskSet[0], 2).PadLeft(8, '0');
+                stmp = "0" + stmp.Substring(1, 6) + "0";
                 mcsChildElm.IEName = "Rx Bitmask Bits 33-38";
                 bmsValue = string.Format("0x{0:X2}", Convert.ToByte(stmp, 2));
                 mcsChildElm.IEDetails = mcsChildElm.IEName + ": " + bmsValue;
@@ -400,7 +400,7 @@ namespace ZennoRix.Classes.Lib.Wlan
                 elm.ChildElements.Add(mcsChildElm);
                 //Bitmask bits 39-52
                 mcsChildElm = new IEElement();
-                stmp = string.Join("", rxMaskSet.Select(x => Convert.ToString(x, 2).PadLeft(8, '0'))).Substring(7, 14).PadLeft(16, '0');
+                stmp = string.Join("", Enumerable.Reverse(rxMaskSet).Select(x => Convert.ToString(x, 2).PadLeft(8, '0'))).Substring(11, 14).PadLeft(16, '0');
                 mcsChildElm.IEName = "Rx Bitmask Bits 39-52";
                 bmsValue = string.Format("0x{0:X2}", Convert.ToByte(stmp.Substring(0, 8), 2)) + string.Format("{0:X2}", Convert.ToByte(stmp.Substring(8, 8), 2));
                 mcsChildElm.IEDetails = mcsChildElm.IEName + ": " + bmsValue;
@@ -410,7 +410,7 @@ namespace ZennoRix.Classes.Lib.Wlan
                 //Bitmask Bits 53-76
                 rxMaskSet = data.Skip(6).Take(4).ToArray();
                 mcsChildElm = new IEElement();
-                stmp = string.Join("", rxMaskSet.Select(x => Convert.ToString(x, 2).PadLeft(8, '0'))).Substring(4, 24);
+                stmp = string.Join("", Enumerable.Reverse(rxMaskSet).Select(x => Convert.ToString(x, 2).PadLeft(8, '0'))).Substring(3, 24);
                 mcsChildElm.IEName = "Rx Bitmask Bits 53-76";
                 bmsValue = "0x" + BinaryStringToHexString(stmp);
                 mcsChildElm.IEDetails = mcsChildElm.IEName + ": " + bmsValue;
@@ -464,9 +464,9 @@ namespace ZennoRix.Classes.Lib.Wlan
                 //Maximum Number of Tx Spatial Streams Supported
                 mcsChildElm = new IEElement();
                 mcsChildElm.IEName = "Maximum Number of Tx Spatial Streams Supported";
-                if (txSetSupported && txRxEqual)
+                if (txSetSupported && !txRxEqual)
                 {
-                    bmsValue = (GetBitValue(octet12, 2) ? "1" : "0") + (GetBitValue(octet12, 3) ? "1" : "0");
+                    bmsValue = (GetBitValue(octet12, 3) ? "1" : "0") + (GetBitValue(octet12, 2) ? "1" : "0");
                     int bits = Convert.ToByte(bmsValue, 2);
                     if (bits <= 3)
                     {
@@ -519,7 +519,7 @@ namespace ZennoRix.Classes.Lib.Wlan
             elm = new IEElement();
             if (bitValue)
             {
-                bitMask = (GetBitValue(data[0], 1) ? "1" : "0") + (GetBitValue(data[0], 2) ? "1" : "0");
+                bitMask = (GetBitValue(data[0], 2) ? "1" : "0") + (GetBitValue(data[0], 1) ? "1" : "0");
                 int val = Convert.ToByte(bitMask, 2);
                 if (val == 0)
                 {
@@ -548,7 +548,7 @@ namespace ZennoRix.Classes.Lib.Wlan
             parentElm.ChildElements.Add(elm);
             //MCS Feedback
             elm = new IEElement();
-            bitMask = (GetBitValue(data[1], 1) ? "1" : "0") + (GetBitValue(data[1], 2) ? "1" : "0");
+            bitMask = (GetBitValue(data[1], 1) ? "1" : "0") + (GetBitValue(data[1], 0) ? "1" : "0");
             int bitValue2 = Convert.ToByte(bitMask, 2);
             if (bitValue2 == 0)
             {
@@ -572,7 +572,7 @@ namespace ZennoRix.Classes.Lib.Wlan
             parentElm.ChildElements.Add(elm);
             //High Throughput
             elm = new IEElement();
-            bool recState = GetBitValue(data[1], 3);
+            bool recState = GetBitValue(data[1], 2);
             details = "Not supported";
             if (recState)
             {
@@ -584,7 +584,7 @@ namespace ZennoRix.Classes.Lib.Wlan
             parentElm.ChildElements.Add(elm);
             //Reverse Direction Responder
             elm = new IEElement();
-            bool recState2 = GetBitValue(data[1], 4);
+            bool recState2 = GetBitValue(data[1], 3);
             details = "Not supported";
             if (recState2)
             {
@@ -656,7 +656,7 @@ namespace ZennoRix.Classes.Lib.Wlan
                 temp.IEName = "Auth Key Management (AKM) Suite OUI";
                 string oui = string.Format("{0:X2}:{1:X2}:{2:X2}", data[offset], data[offset + 1], data[offset + 2]);
                 temp.IEDetails = oui + ", " + OUIManager.GetSharedOUIManager().GetVendorName(oui);
-                if (temp.IEDetails.Equals("00:0F:AC"))
+                if (oui.Equals("00:0F:AC"))
                 {
                     temp.IEDetails = temp.IEDetails + " (IEEE 802.11)";
                 }
@@ -707,7 +707,7 @@ namespace ZennoRix.Classes.Lib.Wlan
                 string oui = string.Format("{0:X2}:{1:X2}:{2:X2}", data[offset], data[offset + 1], data[offset + 2]);
                 temp.IEDetails = oui + ", " + OUIManager.GetSharedOUIManager().GetVendorName(oui);
 
-                if (temp.IEDetails.Equals("00:0F:AC"))
+                if (oui.Equals("00:0F:AC"))
                 {
                     temp.IEDetails = temp.IEDetails + " (IEEE 802.11)";
                 }
@@ -751,7 +751,7 @@ namespace ZennoRix.Classes.Lib.Wlan
 
                 string oui = string.Format("{0:X2}:{1:X2}:{2:X2}", data[offset], data[offset + 1], data[offset + 2]);
                 temp.IEDetails = oui + ", " + OUIManager.GetSharedOUIManager().GetVendorName(oui + ":00");
-                if (temp.IEDetails.Equals("00:0F:AC"))
+                if (oui.Equals("00:0F:AC"))
                 {
                     temp.IEDetails = temp.IEDetails + " (IEEE 802.11)";
                 }

@@ -65,7 +65,8 @@ namespace ZennoRix.Classes.Lib.Wlan
             this.PrimaryChannel = settings.PrimaryChannel;
             this.SecondaryChannelLower = settings.SecondaryChannelLower;
             this.Streams = settings.Streams;
-            this.Rates = settings.Rates;
+            this.Rates = new List<double>(settings.Rates);
+            this.ParsedElements = new List<IEElement>();
             this.SupportedRates = settings.SupportedRates;
             this.CountryCode = settings.CountryCode;
             this.WPS = settings.WPS;
@@ -90,6 +91,12 @@ namespace ZennoRix.Classes.Lib.Wlan
                     && x.SecondaryChannelLower == this.SecondaryChannelLower;
             }
             return false;
+        }
+
+        public override int GetHashCode()
+        {
+            return (Is40Mhz ? 1 : 0) | (ShortGi20MHz ? 2 : 0) | (ShortGi40MHz ? 4 : 0) | (SecondaryChannelLower ? 8 : 0)
+                | (int)PrimaryChannel << 4;
         }
 
         public override string ToString()
@@ -118,7 +125,7 @@ namespace ZennoRix.Classes.Lib.Wlan
             builder.AppendLine("ChannelUtilization = " + ChannelUtilization);
             builder.AppendLine("ProtectionMode = " + ProtectionMode);
             builder.AppendLine("MobilityDomain = " + MobilityDomain);
-            builder.AppendLine("Rates = " + Rates?.ToString());
+            builder.AppendLine("Rates = " + (Rates == null ? null : string.Join(", ", Rates)));
             builder.AppendLine("Authentication = " + Authentication);
             builder.AppendLine("Encryption = " + Encryption);
             builder.AppendLine("IBSS = " + IBSS);
@@ -131,8 +138,8 @@ namespace ZennoRix.Classes.Lib.Wlan
             builder.AppendLine("VHTWidthIndex = " + VHTWidthIndex.ToString());
             builder.AppendLine("isHTOpPresent = " + isHTOpPresent.ToString());
             builder.AppendLine("isHEOpPresent = " + isHEOpPresent.ToString());
-            builder.AppendLine("Amendments = " + Amendments?.ToString());
-            builder.AppendLine("modes = " + modes?.ToString());
+            builder.AppendLine("Amendments = " + (Amendments == null ? null : string.Join(", ", Amendments)));
+            builder.AppendLine("modes = " + (modes == null ? null : string.Join(", ", modes)));
             return builder.ToString();
         }
     }

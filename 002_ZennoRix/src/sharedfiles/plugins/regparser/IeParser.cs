@@ -98,7 +98,8 @@ namespace ZennoRix.Classes.Lib.Wlan
                     case 7:
                         {
                             ParseCountyInformationData(ie, informationElement.ItsData);
-                            parsedIESettings.CountryCode = Encoding.ASCII.GetString(informationElement.ItsData, 0, 2);
+                            if (informationElement.ItsData.Length >= 2)
+                                parsedIESettings.CountryCode = Encoding.ASCII.GetString(informationElement.ItsData, 0, 2);
                             parsedIESettings.Amendments.Add("d");
                             isParseOnlyRequired = false;
                             break;
@@ -381,7 +382,7 @@ namespace ZennoRix.Classes.Lib.Wlan
                     _logger.Error("Looks like incomplete IE data is received.." + ex.Message);
                     var remainingLen = ies.Length - currentIndex;
                     _logger.Error("Remaining length is: " + remainingLen + " whereas expected was: " + informationElement.ItsLength);
-                    informationElement.ItsData = new byte[remainingLen];
+                    informationElement.ItsData = new byte[remainingLen - 2];
                     copyLen = remainingLen;
                     try
                     {
@@ -699,7 +700,7 @@ namespace ZennoRix.Classes.Lib.Wlan
 
             ieBits = new IEElement();
             ieBits.IEName = "Reserved";
-            var totalBits = "000" + System.Convert.ToString(data[0], 2).PadLeft(8, '0').Substring(3);
+            var totalBits = "000" + System.Convert.ToString(data[0], 2).PadLeft(8, '0').Substring(0, 5);
             ieBits.IEDetails = ieBits.IEName + ": " + string.Format("0x{0:X2}", System.Convert.ToByte(totalBits, 2));
             ieBits.IEName = IEUtils.ConvertByteToTextFormat(data, 3, 4);
             erpElement.ChildElements.Add(ieBits);
@@ -890,11 +891,11 @@ namespace ZennoRix.Classes.Lib.Wlan
             parentElm.IEDetails = parentElm.IEDetails + " | " + ie.IEName + ": " + ie.IEDetails;
 
             List<String> randomTableValue = new List<string>();
-            for (var i = 4; i < data.Length; i = i + 2)
+            for (var i = 4; i < data.Length; i = i + 1)
             {
                 ie = new IEElement();
                 ie.IEName = "Random Table";
-                ie.IEDetails = BitConverter.ToInt16(data, (int)i).ToString();
+                ie.IEDetails = data[i].ToString();
                 randomTableValue.Add(ie.IEDetails);
                 ie.HelpInfo = "It is a vector of single octet values that indicate the random sequence to be followed during a hopping sequence";
                 parentElm.ChildElements.Add(ie);
@@ -1272,7 +1273,7 @@ namespace ZennoRix.Classes.Lib.Wlan
                 {
                     var ie = new IEElement();
                     ie.IEName = "Channel List";
-                    ie.IEDetails = data[1].ToString();
+                    ie.IEDetails = string.Join(", ", data.Skip(1));
                     parentElm.ChildElements.Add(ie);
                     parentElm.IEDetails = parentElm.IEDetails + ", " + ie.ToString();
                 }
@@ -1389,7 +1390,7 @@ namespace ZennoRix.Classes.Lib.Wlan
         public static void ParseMultipleBSSIDIndex(IEElement parentElm, byte[] data, TypeNSettings settings)
         {
             parentElm.IEDetails = "Multiple BSSID Index (85)";
-            var childIE = new IEElement("BSSID Index", data[0].ToString());
+            var childIE = new IEElement("BSSID Index", data.Length > 0 ? data[0].ToString() : "Not present");
             var childIE1 = new IEElement("DTIM Period", data.Length > 1 ? data[1].ToString() : "Not present");
             var childIE2 = new IEElement("DTIM Count", data.Length > 2 ? data[2].ToString() : "Not present");
 
@@ -1505,7 +1506,7 @@ namespace ZennoRix.Classes.Lib.Wlan
                                     case 48:
                                         {
                                             tagNumber.IEDetails = "RSN Information (48)";
-                                            ParseRSNInformationElementData(reference, tagdata, settings);
+                                            ParseRSNInformationElementData(reference, tagdata, new TypeNSettings());
                                             reference.IEName = "Tag: RSN Information";
                                             reference.IEDetails = "";
                                             break;
@@ -1531,7 +1532,7 @@ namespace ZennoRix.Classes.Lib.Wlan
                                     case 127:
                                         {
                                             tagNumber.IEDetails = "Extended Capabilities (127)";
-                                            ParseExtendedCapabilities(reference, tagdata, settings);
+                                            ParseExtendedCapabilities(reference, tagdata, new TypeNSettings());
                                             reference.IEName = "Tag: Extended Capabilities (" + tagdata.Length + ")";
                                             reference.IEDetails = "";
                                             break;
@@ -1718,7 +1719,7 @@ namespace ZennoRix.Classes.Lib.Wlan
 
                 if (nOUIType == 1)
                 {
-                    if (string.IsNullOrEmpty(settings.DeviceName) &&
+                    if (string.IsNullOrEmpty(settings.DeviceName) && data.Length > startIndex + 2 &&
                         data[startIndex + 1] == (byte)3)
                     {
                         settings.DeviceName = (System.Convert.ToInt32(data[startIndex + 2])).ToString();
