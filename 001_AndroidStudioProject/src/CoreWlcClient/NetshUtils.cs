@@ -1086,7 +1086,7 @@ namespace CoreWlcClient
             try
             {
                 int frequency = Convert.ToInt32(freq);
-                if (frequency > 5000000 && frequency < 5900000) return ((frequency - 5000000) / 5000).ToString();
+                if (frequency > 5000000 && frequency < 5900000) return ConvertToChannel((uint)frequency);
                 int channel = ((frequency / 1000) - 2412) / 5 + 1;
                 if (System.Math.Abs(channel) > 100) return "-100";
                 return (channel.ToString() == null) ? "" : channel.ToString();
