@@ -351,34 +351,34 @@ namespace CoreWlcClient
             {
                 string pathofser = this.pathofser;
                 XmlSerializer serializer = new XmlSerializer(typeof(string));
-                string o;
+                string content;
                 using (Stream reader = new FileStream(pathofser, FileMode.Open, FileAccess.Read))
                 {
-                    o = (string)serializer.Deserialize(reader);
+                    content = (string)serializer.Deserialize(reader);
                 }
-                string[] u = o.Split(';');
-                foreach (string u1 in u)
+                string[] entries = content.Split(';');
+                foreach (string entry in entries)
                 {
-                    if (u1.StartsWith("<uid>"))
+                    if (entry.StartsWith("<uid>"))
                     {
-                        uniqueId = u1.Substring(u1.IndexOf('>') + 1);
+                        uniqueId = entry.Substring(entry.IndexOf('>') + 1);
                     }
                 }
                 if (string.IsNullOrEmpty(uniqueId))
                 {
                     pathofser = this.backupSer;
                     XmlSerializer serializer1 = new XmlSerializer(typeof(string));
-                    string o1;
+                    string backupContent;
                     using (Stream reader1 = new FileStream(pathofser, FileMode.Open, FileAccess.Read))
                     {
-                        o1 = (string)serializer1.Deserialize(reader1);
+                        backupContent = (string)serializer1.Deserialize(reader1);
                     }
-                    string[] u11 = o1.Split(';');
-                    foreach (string u1 in u11)
+                    string[] backupEntries = backupContent.Split(';');
+                    foreach (string entry in backupEntries)
                     {
-                        if (u1.StartsWith("<uid>"))
+                        if (entry.StartsWith("<uid>"))
                         {
-                            this.uniqueId = u1.Substring(u1.IndexOf('>') + 1);
+                            this.uniqueId = entry.Substring(entry.IndexOf('>') + 1);
 
                         }
                     }

@@ -461,8 +461,8 @@ namespace CoreWlcClient
                 cmd.ExecuteNonQuery();
 
                 cmd.CommandText = "SELECT @@IDENTITY";
-                object rowsInserted = cmd.ExecuteScalar();
-                executionBean.id = Convert.ToInt64(rowsInserted);
+                object insertedID = cmd.ExecuteScalar();
+                executionBean.id = Convert.ToInt64(insertedID);
 
 
             }
@@ -896,7 +896,7 @@ namespace CoreWlcClient
                         tph.LocationType = (string)reader["location_type"];
                         tph.ProfileName = (string)reader["profile_name"];
                         tph.FqlnValue = (string)reader["fqln"];
-                        tph.TestProfileD = (string)reader["test_profile_id"];
+                        tph.TestProfileID = (string)reader["test_profile_id"];
                         byte[] data = (byte[])reader["profile_data"];
                         tph.ProfiledataXml = Utils.GetString(data);
                     }

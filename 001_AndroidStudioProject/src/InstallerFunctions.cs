@@ -13,13 +13,12 @@ namespace CoreWlcClient
             EventLog eLog = new EventLog();
             try
             {
-                string content = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "/MireTor/Optifi-Agent/installer-options.txt";
+                string optionsFilePath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "/MireTor/Optifi-Agent/installer-options.txt";
                 eLog.Source = "OptifiAgent";
                 if (!string.IsNullOrEmpty(data))
                 {
                     eLog.WriteEntry("received installer options are - " + data);
-                    string val = data;
-                    File.WriteAllText(content, val);
+                    File.WriteAllText(optionsFilePath, data);
                 }
                 else
                 {

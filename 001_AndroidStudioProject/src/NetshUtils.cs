@@ -234,11 +234,11 @@ namespace CoreWlcClient
                 LinkedList<WirelessAPInfo> ssidScanResults = new LinkedList<WirelessAPInfo>();
                 int iRepeatIfBusy = 0;
 
-                foreach (WlanClient.WlanInterface wlanIfacewlanIface in client.Interfaces)
+                foreach (WlanClient.WlanInterface wlanIface in client.Interfaces)
                 {
                     try
                     {
-                        wlanIfacewlanIface.Scan();
+                        wlanIface.Scan();
 
                         int i = 100;
                         while (!client.getDoneScanning() && iWaitTime > i)
@@ -249,7 +249,7 @@ namespace CoreWlcClient
                             if (iWaitTime <= i)
                                 break;
                         }
-                        Wlan.WlanBssEntryN[] wlanBssEntries = wlanIfacewlanIface.GetNetworkBssList();
+                        Wlan.WlanBssEntryN[] wlanBssEntries = wlanIface.GetNetworkBssList();
                         foreach (Wlan.WlanBssEntryN wlanBssEntry in wlanBssEntries)
                         {
                             try
@@ -259,7 +259,7 @@ namespace CoreWlcClient
                                 WirelessAPInfo wAPInfo = new WirelessAPInfo();
                                 wAPInfo.SSID = profileName;
                                 wAPInfo.BSSID = bssid;
-                                networkportion(profileName, wlanIfacewlanIface, wAPInfo, wlanBssEntry);
+                                networkportion(profileName, wlanIface, wAPInfo, wlanBssEntry);
                                 ssidScanResults.AddLast(wAPInfo);
                             }
                             catch (Exception e)
@@ -300,12 +300,12 @@ namespace CoreWlcClient
                 Dictionary<string, WirelessAPInfo> bssidToWAPobj = new Dictionary<string, WirelessAPInfo>();
                 int iRepeatIfBusy = 0;
 
-                foreach (WlanClient.WlanInterface wlanIfacewlanIface in client.Interfaces)
+                foreach (WlanClient.WlanInterface wlanIface in client.Interfaces)
                 {
                     try
                     {
 
-                        wlanIfacewlanIface.Scan();
+                        wlanIface.Scan();
 
                         int i = 100;
                         while (!client.getDoneScanning() && iWaitTime > i)
@@ -316,7 +316,7 @@ namespace CoreWlcClient
                             if (iWaitTime <= i)
                                 break;
                         }
-                        Wlan.WlanBssEntryN[] wlanBssEntries = wlanIfacewlanIface.GetNetworkBssList();
+                        Wlan.WlanBssEntryN[] wlanBssEntries = wlanIface.GetNetworkBssList();
                         foreach (Wlan.WlanBssEntryN wlanBssEntry in wlanBssEntries)
                         {
                             try
@@ -326,7 +326,7 @@ namespace CoreWlcClient
                                 WirelessAPInfo wAPInfo = new WirelessAPInfo();
                                 wAPInfo.SSID = profileName;
                                 wAPInfo.BSSID = bssid;
-                                networkportion(profileName, wlanIfacewlanIface, wAPInfo, wlanBssEntry);
+                                networkportion(profileName, wlanIface, wAPInfo, wlanBssEntry);
                                 bssidToWAPobj.Add(wAPInfo.BSSID, wAPInfo);
                             }
                             catch (Exception e)
@@ -475,10 +475,9 @@ namespace CoreWlcClient
         /// This method populates the ap object with its characteristics.
         /// </summary>
         /// <param name="ap">Object of the WirelessAPInfo class to store the result.</param>
-        /// <param name="wlanBssEntry">Object of the TypeNSettings class to store the result.</param>
-        private static void GetDetailsOfNetworkXP(WirelessAPInfo ap, TypeNSettings wlanBssEntry)
+        /// <param name="typeSetting">Object of the TypeNSettings class to store the result.</param>
+        private static void GetDetailsOfNetworkXP(WirelessAPInfo ap, TypeNSettings typeSetting)
         {
-            TypeNSettings typeSetting = wlanBssEntry;
             if (typeSetting.Is40Mhz)
             {
                 ap.ChannelWidth = "40";
@@ -1049,8 +1048,7 @@ namespace CoreWlcClient
                         }
                         if (xmlDoc1.SelectSingleNode("/scan/result[" + ctr.ToString() + "]/rssi") != null)
                         {
-                            string rssi = xmlDoc1.SelectSingleNode("/scan/result[" + ctr.ToString() + "]/rssi").InnerText;
-                            ssidInfo.RSSI = rssi;
+                            ssidInfo.RSSI = xmlDoc1.SelectSingleNode("/scan/result[" + ctr.ToString() + "]/rssi").InnerText;
                         }
                         parseIEData(xmlDoc1, ctr, ssidInfo);
 

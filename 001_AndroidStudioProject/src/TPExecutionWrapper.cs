@@ -113,7 +113,7 @@ namespace CoreWlcClient
 		}
 
 		/// <summary>
-		/// com: this method handles cancel execution of a currently running test
+		/// this method handles cancel execution of a currently running test
 		/// </summary>
 		/// <returns>returns true if a running execution was cancelled</returns>
 		public bool CancelCurrentExecution()
@@ -677,8 +677,7 @@ namespace CoreWlcClient
 		/// <param name="strToLog"></param>
 		private void Log(string strToLog)
 		{
-			string			methodName			=  "TPExecutorWrapper: ";
-			Logger.Log(methodName + strToLog);
+			Logger.Log("TPExecutorWrapper: " + strToLog);
 		}
 
 

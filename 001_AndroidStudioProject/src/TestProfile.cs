@@ -143,7 +143,7 @@ namespace CoreWlcClient
                         _helper.TestType = node.SelectSingleNode("TestType").InnerText;
                         _helper.TestXMLData = node.InnerXml;
                         _helper.ExecutionID = tph.ExecutionId;
-                        _helper.TestProfileID = tph.TestProfileD;
+                        _helper.TestProfileID = tph.TestProfileID;
 
                         _tmpTest.helper = _helper;
                         try

@@ -306,13 +306,13 @@ namespace CoreWlcClient
                 }
 
                 //we know only one profile per ondemand
-                int executionId = Convert.ToInt32((string)loadedTPID[0]);
+                int serverTPID = Convert.ToInt32((string)loadedTPID[0]);
 
                 //clear the old execution if any
-                DatabaseCE.RemovePendingExecutionFromExecution(executionId);
+                DatabaseCE.RemovePendingExecutionFromExecution(serverTPID);
                 //copy the profile to executions table
-                int tpId = DatabaseCE.CopyTestProfileToExecutionTable(executionId, "ondemand");
-                Log("starting ondemand execution with execution id as (" + executionId + ") for test profile " + tpId);
+                int executionId = DatabaseCE.CopyTestProfileToExecutionTable(serverTPID, "ondemand");
+                Log("starting ondemand execution with execution id as (" + serverTPID + ") for test profile " + executionId);
 
                 if (ondemandTPExecutor != null && ondemandTPExecutor.isActiveAndExecuting())
                 {
@@ -358,9 +358,9 @@ namespace CoreWlcClient
                 {
                     foreach (string removedTPID in removedTPs)
                     {
-                        int executionId = Convert.ToInt32(removedTPID);
+                        int serverTPID = Convert.ToInt32(removedTPID);
                         //stop the ondemand first if removed
-                        if (ondemandTPExecutor != null && ondemandTPExecutor.isActiveAndExecuting() && executionId == ondemandTPExecutor.executingServerTPID)
+                        if (ondemandTPExecutor != null && ondemandTPExecutor.isActiveAndExecuting() && serverTPID == ondemandTPExecutor.executingServerTPID)
                         {
                             Log("ProcessProfileRefreshData - stopping ondemand tp (" + ondemandTPExecutor.executingTestProfileName + ") execution as it's been no longer assiged to this agent..");
                             StopOndemandTPExecutor();
@@ -380,7 +380,7 @@ namespace CoreWlcClient
 
                         DatabaseCE.RemoveProfileDetailsForTPID(removedTPID);
                         //clean any queued execution for non existant tp
-                        DatabaseCE.RemovePendingExecutionFromExecution(executionId);
+                        DatabaseCE.RemovePendingExecutionFromExecution(serverTPID);
                         Log("Removed test profile with ID as " + removedTPID);
                     }
                 }

@@ -204,8 +204,7 @@ namespace CoreWlcClient
         {
             try
             {
-                string targetData = dataToSend;
-                string response = PostSubmitter.sendHttpSPostRequest(Properties.Settings.Default.ServerHost, Properties.Settings.Default.ServerPort??"", targetData, "/rest/agent/result");
+                string response = PostSubmitter.sendHttpSPostRequest(Properties.Settings.Default.ServerHost, Properties.Settings.Default.ServerPort??"", dataToSend, "/rest/agent/result");
                 XmlDocument doc = new XmlDocument();
                 doc.XmlResolver = null;
                 doc.LoadXml(response);

@@ -48,7 +48,7 @@ namespace CoreWlcClient
             set { result = value; }
         }
 
-        public string TestProfileD
+        public string TestProfileID
         {
             get
             {

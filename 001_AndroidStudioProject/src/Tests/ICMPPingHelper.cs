@@ -23,7 +23,7 @@ namespace CoreWlcClient
             double totalNumberOfLostPackets = 0.0;
             double totalJitter = 0.0;
             double totalSamplesForJitter = 0.0;
-            double totalNumberOfSentPackets = 0.0;
+            double totalNumberOfReceivedPackets = 0.0;
 
             Logger.Log("ICMPPingHelper: Starting pinging to host : " + hostToPing);
             ping = new Ping();
@@ -55,7 +55,7 @@ namespace CoreWlcClient
                         totalSamplesForJitter++;
                         prevRTT = clatency;
                     }
-                    totalNumberOfSentPackets++;
+                    totalNumberOfReceivedPackets++;
                 }
                 else
                 {
@@ -65,8 +65,8 @@ namespace CoreWlcClient
             }
 
             PingResult pRes = new PingResult();
-            Logger.Log("ICMPPingHeldper: Done pinging - jitter sum of all packet is:"+totalJitter.ToString()+ " for total "+totalNumberOfSentPackets.ToString()+" packet, lost packet count is - "+totalNumberOfLostPackets.ToString());
-            if (totalNumberOfSentPackets == 0)
+            Logger.Log("ICMPPingHeldper: Done pinging - jitter sum of all packet is:"+totalJitter.ToString()+ " for total "+totalNumberOfReceivedPackets.ToString()+" packet, lost packet count is - "+totalNumberOfLostPackets.ToString());
+            if (totalNumberOfReceivedPackets == 0)
             {
                 //all the packets were lost, so set latency as 0 and packet as 100 and return
 
@@ -87,16 +87,16 @@ namespace CoreWlcClient
                 //some packets were the sent properly, do mos calculation and return the result
 
                 double tmpAvgLatency = 0;
-                if (totalNumberOfSentPackets <= 0 || sumOfAllRTTs <= 0)
+                if (totalNumberOfReceivedPackets <= 0 || sumOfAllRTTs <= 0)
                 {
                     tmpAvgLatency = 0;
                 }
                 else
                 {
-                    tmpAvgLatency = Math.Round((double)(sumOfAllRTTs / (numberOfPacketsToSend - totalNumberOfLostPackets)), 2);
+                    tmpAvgLatency = Math.Round(sumOfAllRTTs / (numberOfPacketsToSend - totalNumberOfLostPackets), 2);
                 }
                     
-                double packetLoss = Math.Round((double)(totalNumberOfLostPackets / numberOfPacketsToSend), 2);
+                double packetLoss = Math.Round(totalNumberOfLostPackets / numberOfPacketsToSend, 2);
                 packetLoss *= 100;
 
 
@@ -116,7 +116,7 @@ namespace CoreWlcClient
                 }
                 else
                 {
-                    pRes.jitter = Math.Round((double)(totalJitter / totalSamplesForJitter), 2);
+                    pRes.jitter = Math.Round(totalJitter / totalSamplesForJitter, 2);
                 }
 
                 if (Double.IsNaN(pRes.jitter))

@@ -508,17 +508,17 @@ namespace CoreWlcClient
                 proc = Experiments.StartProgramUsingDotNet(
                     exePath,
                    argument);
-                string errOut = "";
+                string output = "";
                 try
                 {
-                    errOut = proc.StandardOutput.ReadToEnd();
+                    output = proc.StandardOutput.ReadToEnd();
                 }
                 catch (Exception e)
                 {
                     Logger.Log("NetmonUtils: Error: Can't read - " + e.Message);
                 }
 
-                return errOut;
+                return output;
             }
             catch (Exception e)
             {

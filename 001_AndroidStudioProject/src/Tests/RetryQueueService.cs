@@ -147,28 +147,28 @@ namespace CoreWlcClient
                 XmlDocument doc = new XmlDocument();
                 doc.LoadXml(xml);
                 XmlNode didUploadNode = doc.SelectSingleNode("//WirelessCapture/DidUploadToS3");
-                bool doesNotUploadedToS3 = false;
+                bool didUploadToS3 = false;
                 string capFilePath = null;
                 string finalS3URL = null;
-                string csHarkServerURl = null;
+                string csharkServerURL = null;
                 if (didUploadNode != null)
                 {
-                    doesNotUploadedToS3 = didUploadNode.InnerText.Equals("true");
+                    didUploadToS3 = didUploadNode.InnerText.Equals("true");
                 }
                 else
                 {
-                    doesNotUploadedToS3 = true;
+                    didUploadToS3 = true;
                 }
-                if (doesNotUploadedToS3)
+                if (didUploadToS3)
                 {
                     finalS3URL = doc.SelectSingleNode("//WirelessCapture/S3URL").InnerText;
                 }
-                XmlNode csHarkServerURlNode = doc.SelectSingleNode("//WirelessCapture/CloudSharkUploadServerURL");
-                if (csHarkServerURlNode != null)
+                XmlNode csharkServerURLNode = doc.SelectSingleNode("//WirelessCapture/CloudSharkUploadServerURL");
+                if (csharkServerURLNode != null)
                 {
-                    csHarkServerURl = csHarkServerURlNode.InnerText;
+                    csharkServerURL = csharkServerURLNode.InnerText;
                 }
-                if (!doesNotUploadedToS3)
+                if (!didUploadToS3)
                 {
                     XmlNode capFileNode = doc.SelectSingleNode("//WirelessCapture/PacpFileName");
                     string fileName = null;
@@ -204,14 +204,14 @@ namespace CoreWlcClient
                     }
                     Log(" Uploaded to S3 -" + finalS3URL);
                 }
-                if (!doesNotUploadedToS3 && finalS3URL != null)
+                if (!didUploadToS3 && finalS3URL != null)
                 {
                     AddChildNode(doc, "WirelessCapture", "S3URL", finalS3URL);
                 }
 
                 if (finalS3URL != null)
                 {
-                    if (csHarkServerURl != null)
+                    if (csharkServerURL != null)
                     {
                         //check if file size is more than 25MB
 
@@ -225,7 +225,7 @@ namespace CoreWlcClient
                         }
                         else
                         {
-                            String cloudSharkUploadedURL = uploadToCloudShark(finalS3URL, csHarkServerURl);
+                            String cloudSharkUploadedURL = uploadToCloudShark(finalS3URL, csharkServerURL);
                             if (cloudSharkUploadedURL != null)
                             {
                                 AddChildNode(doc, "WirelessCapture", "CloudSharkURL", cloudSharkUploadedURL);

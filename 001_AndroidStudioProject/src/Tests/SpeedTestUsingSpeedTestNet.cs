@@ -140,41 +140,41 @@ namespace CoreWlcClient
         public override string toXml(object result)
         {
             SpeedTestUtil sResult = (SpeedTestUtil)result;
-            StringBuilder yx = new StringBuilder();
+            StringBuilder sb = new StringBuilder();
 
-            yx.Append("<Result type=\"Speed Test\">");
-            yx.Append("<TestID>" + SecurityElement.Escape(testID) + "</TestID>");
-            yx.AppendLine("<CompletedTime>" + string.Format("{0:MM'/'dd'/'yyyy hh:mm:ss tt}", DateTime.UtcNow) + "</CompletedTime>");
+            sb.Append("<Result type=\"Speed Test\">");
+            sb.Append("<TestID>" + SecurityElement.Escape(testID) + "</TestID>");
+            sb.AppendLine("<CompletedTime>" + string.Format("{0:MM'/'dd'/'yyyy hh:mm:ss tt}", DateTime.UtcNow) + "</CompletedTime>");
             if (!sResult.Status.Equals("success"))
             {
-                yx.Append("<Status>failed</Status>");
-                yx.Append("<Message>" + SecurityElement.Escape(sResult.Status) + "</Message>");
+                sb.Append("<Status>failed</Status>");
+                sb.Append("<Message>" + SecurityElement.Escape(sResult.Status) + "</Message>");
             }
             else
             {
-                yx.Append("<Status>success</Status>");
-                yx.Append("<Message>executed successfully</Message>");
+                sb.Append("<Status>success</Status>");
+                sb.Append("<Message>executed successfully</Message>");
 
-                yx.Append("<SpeedTest><Ssid>" + SecurityElement.Escape(sResult.SSID) + "</Ssid>");
-                yx.Append("<Bssid>" + sResult.BSSID + "</Bssid>");
-                yx.Append("<Time>" + sResult.Time.ToString() + "</Time>");
-                yx.Append("<Size>" + sResult.Size.ToString() + "</Size>");
-                yx.Append("<Speed>" + sResult.Speed + "</Speed>");
-                yx.Append("<UploadSpeed>" + sResult.UpSpeed + "</UploadSpeed>");
-                yx.Append("<URL>" + SecurityElement.Escape(serverInUse.Host) + "</URL>");
-                yx.Append("<ServerName>" + SecurityElement.Escape(serverInUse.Name) + "</ServerName>");
-                yx.Append("<SponsorName>" + SecurityElement.Escape(serverInUse.Sponsor) + "</SponsorName>");
-                yx.Append("<Channel>" + sResult.Channel + "</Channel>");
-                yx.Append("<SpeedDelay>" + sResult.SpeedDelay + "</SpeedDelay>");
-                yx.Append("<GatewayDelay>" + sResult.GatewayDelay + "</GatewayDelay>");
-                yx.Append("<TxRate>" + sResult.TxRate + "</TxRate>");
-                yx.Append("<GatewayIP>" + sResult.GatewayIP + "</GatewayIP>");
-                yx.Append("<RSSI>" + sResult.RSSI + "</RSSI>");
-                yx.Append("</SpeedTest>");
+                sb.Append("<SpeedTest><Ssid>" + SecurityElement.Escape(sResult.SSID) + "</Ssid>");
+                sb.Append("<Bssid>" + sResult.BSSID + "</Bssid>");
+                sb.Append("<Time>" + sResult.Time.ToString() + "</Time>");
+                sb.Append("<Size>" + sResult.Size.ToString() + "</Size>");
+                sb.Append("<Speed>" + sResult.Speed + "</Speed>");
+                sb.Append("<UploadSpeed>" + sResult.UpSpeed + "</UploadSpeed>");
+                sb.Append("<URL>" + SecurityElement.Escape(serverInUse.Host) + "</URL>");
+                sb.Append("<ServerName>" + SecurityElement.Escape(serverInUse.Name) + "</ServerName>");
+                sb.Append("<SponsorName>" + SecurityElement.Escape(serverInUse.Sponsor) + "</SponsorName>");
+                sb.Append("<Channel>" + sResult.Channel + "</Channel>");
+                sb.Append("<SpeedDelay>" + sResult.SpeedDelay + "</SpeedDelay>");
+                sb.Append("<GatewayDelay>" + sResult.GatewayDelay + "</GatewayDelay>");
+                sb.Append("<TxRate>" + sResult.TxRate + "</TxRate>");
+                sb.Append("<GatewayIP>" + sResult.GatewayIP + "</GatewayIP>");
+                sb.Append("<RSSI>" + sResult.RSSI + "</RSSI>");
+                sb.Append("</SpeedTest>");
             }
-            yx.Append("</Result>");
+            sb.Append("</Result>");
 
-            return yx.ToString();
+            return sb.ToString();
         }
 
         private void stopSpeedTest()
