@@ -179,9 +179,8 @@ namespace ZennoRix.Model
             set 
             { 
                 security = value;
-                string securitySecond = value;
-                if (!string.IsNullOrEmpty(securitySecond)) { 
-                    SecurityStrForSorting = securitySecond.Replace("/", "");
+                if (!string.IsNullOrEmpty(value)) { 
+                    SecurityStrForSorting = value.Replace("/", "");
                 }
             }
         }
@@ -490,8 +489,7 @@ namespace ZennoRix.Model
             set
             {
                 bssid = value;
-                long val = Convert.ToInt64(bssid.Replace(":", ""), 16);
-                bssidAsNumber = val;
+                bssidAsNumber = Convert.ToInt64(bssid.Replace(":", ""), 16);
             }
         }
 

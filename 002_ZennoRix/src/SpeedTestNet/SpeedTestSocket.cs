@@ -120,11 +120,11 @@ namespace SpeedTestNet
                 IPAddress[] ipHost = Dns.GetHostAddresses(serverIP);
                 IPAddress ipAddr = ipHost[0];
 
-                IPEndPoint localEndPoint = new IPEndPoint(ipAddr, serverPort);
+                IPEndPoint remoteEndPoint = new IPEndPoint(ipAddr, serverPort);
                 senderSock = new Socket(ipAddr.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
                 senderSock.NoDelay = false;
 
-                senderSock.Connect(localEndPoint);
+                senderSock.Connect(remoteEndPoint);
 
                 Log("Connect - Socket connected to " + senderSock.RemoteEndPoint.ToString());
 
@@ -204,7 +204,7 @@ namespace SpeedTestNet
                 double total_size = config.start_size;
 
                 Int64 buffLenToReceive = (Int64)config.buff_size;
-                double elapsedTimeInMilliSeconds = -1;
+                double elapsedTimeInSeconds = -1;
 
 
                 Int64 totalReceivedData = 0;
@@ -270,10 +270,10 @@ namespace SpeedTestNet
                     double aSpeedSample = (totalLengthToRead * 8) / totalSecsTaken;
                     speedSamples.Add(aSpeedSample);
 
-                    elapsedTimeInMilliSeconds = (DateTime.Now - startTime).TotalSeconds;
+                    elapsedTimeInSeconds = (DateTime.Now - startTime).TotalSeconds;
                     inc = (int)config.inc_size;
 
-                } while (!isCancelled && !isDoneTest && elapsedTimeInMilliSeconds < testTimeOutInSeconds + 2);
+                } while (!isCancelled && !isDoneTest && elapsedTimeInSeconds < testTimeOutInSeconds + 2);
 
                 if (isCancelled)
                 {
@@ -281,8 +281,8 @@ namespace SpeedTestNet
                 }
 
                 isDoneTest = true;
-                timeTaken = elapsedTimeInMilliSeconds;
-                Log("StartDownloadTest -Total time taken for speed test is - " + elapsedTimeInMilliSeconds + " seconds");
+                timeTaken = elapsedTimeInSeconds;
+                Log("StartDownloadTest -Total time taken for speed test is - " + elapsedTimeInSeconds + " seconds");
                 Log("StartDownloadTest -Total Speed Samples are - " + speedSamples.Count);
 
                 int ignoreFromEnd = 0;
@@ -347,7 +347,7 @@ namespace SpeedTestNet
                 double total_size = config.start_size;
 
                 Int64 buffLenToReceive =(Int64) config.buff_size;
-                double elapsedTimeInMilliSeconds = -1;
+                double elapsedTimeInSeconds = -1;
 
 
                 Int64 totalReceivedData = 0;
@@ -426,17 +426,17 @@ namespace SpeedTestNet
                     double aSpeedSample = (beforeSampleTotalData * 8) / totalSecsTaken;
                     speedSamples.Add(aSpeedSample);
 
-                    elapsedTimeInMilliSeconds = (DateTime.Now - startTime).TotalSeconds;
+                    elapsedTimeInSeconds = (DateTime.Now - startTime).TotalSeconds;
                     inc = (int)config.inc_size;
 
-                } while (!isCancelled && !isDoneTest && elapsedTimeInMilliSeconds < testTimeOutInSeconds + 2);
+                } while (!isCancelled && !isDoneTest && elapsedTimeInSeconds < testTimeOutInSeconds + 2);
                 if (isCancelled)
                 {
                     return;
                 }
                 isDoneTest = true;
-                timeTaken = elapsedTimeInMilliSeconds;
-                Log("StarUploadTest - Total time taken for speed test is - " + elapsedTimeInMilliSeconds + " seconds");
+                timeTaken = elapsedTimeInSeconds;
+                Log("StarUploadTest - Total time taken for speed test is - " + elapsedTimeInSeconds + " seconds");
                 Log("StarUploadTest - Total Speed Samples are - " + speedSamples.Count);
 
                 int ignoreFromEnd = 0;

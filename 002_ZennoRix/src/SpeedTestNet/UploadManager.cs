@@ -151,10 +151,10 @@ namespace SpeedTestNet
             {
                 SpeedTestSocket socket = new SpeedTestSocket(serverTouse.ipAddress(), serverTouse.Port(), testConfig);
                 socket.identifer = Guid.NewGuid().ToString();
-                socket.DidProcessedDataEvent += this.Socket_DidDownloadedDataEvent;
-                socket.DidFailedToProcessDataEvent += this.Socket_DidFailedToDownloadDataEvent;
-                socket.DidFinishProcessingDataEvent += this.Socket_DidFinishDownloadingDataEvent;
-                socket.SpeedTestStartedEvent += this.Socket_DownloadSpeedTestStartedEvent;
+                socket.DidProcessedDataEvent += this.Socket_DidUploadedDataEvent;
+                socket.DidFailedToProcessDataEvent += this.Socket_DidFailedToUploadDataEvent;
+                socket.DidFinishProcessingDataEvent += this.Socket_DidFinishUploadingDataEvent;
+                socket.SpeedTestStartedEvent += this.Socket_UploadSpeedTestStartedEvent;
 
                 SpeedDataInfo dataInfo = new SpeedDataInfo();
                 dataInfo.isFailed = false;
@@ -194,7 +194,7 @@ namespace SpeedTestNet
             UpdateSpeedometerAtSecondsForUploadEvent((int)timeElapsed);
         }
 
-        private void Socket_DownloadSpeedTestStartedEvent(SpeedTestSocket worker)
+        private void Socket_UploadSpeedTestStartedEvent(SpeedTestSocket worker)
         {
             lock (processedDataInfo)
             {
@@ -204,10 +204,10 @@ namespace SpeedTestNet
                 }
             }
         }
-        private void Socket_DidFinishDownloadingDataEvent(SpeedTestSocket worker, long downloadedDataLength)
+        private void Socket_DidFinishUploadingDataEvent(SpeedTestSocket worker, long uploadedDataLength)
         {
 
-            var uploadSpeed = this.UpdateUploadDataInfo(worker, downloadedDataLength);
+            var uploadSpeed = this.UpdateUploadDataInfo(worker, uploadedDataLength);
             var dataInfo = processedDataInfo[worker];
             if (dataInfo == null)
             {
@@ -218,7 +218,7 @@ namespace SpeedTestNet
             this.UpdatedThreadStatus();
 
         }
-        private void Socket_DidFailedToDownloadDataEvent(SpeedTestSocket worker, String error)
+        private void Socket_DidFailedToUploadDataEvent(SpeedTestSocket worker, String error)
         {
             logger.Error("DidFailedToProcessData " + error);
             this.UpdatedThreadStatus();
@@ -229,9 +229,9 @@ namespace SpeedTestNet
             }
             dataInfo.isFailed = true;
         }
-        private void Socket_DidDownloadedDataEvent(SpeedTestSocket worker, long downloadedDataLength)
+        private void Socket_DidUploadedDataEvent(SpeedTestSocket worker, long uploadedDataLength)
         {
-            var uploadSpeed = this.UpdateUploadDataInfo(worker, downloadedDataLength);
+            var uploadSpeed = this.UpdateUploadDataInfo(worker, uploadedDataLength);
             var timeNow = DateTime.Now;
             if ((timeNow - lastUIUpdateTime).TotalSeconds >= 0.1)
             {
@@ -241,18 +241,18 @@ namespace SpeedTestNet
         }
         #region util methods
 
-        private double UpdateUploadDataInfo(SpeedTestSocket worker, long downloadedDataLength)
+        private double UpdateUploadDataInfo(SpeedTestSocket worker, long uploadedDataLength)
         {
             var dataInfo = processedDataInfo[worker];
             if (dataInfo == null)
             {
                 return -1;
             }
-            dataInfo.totalData = downloadedDataLength;
+            dataInfo.totalData = uploadedDataLength;
             dataInfo.totalExecutionTime = worker.timeTaken;
             dataInfo.serverURL = serverTouse.Host;
 
-            double uploadspeed = ((downloadedDataLength / dataInfo.totalExecutionTime) * 8.0) / (1000 * 1000);
+            double uploadspeed = ((uploadedDataLength / dataInfo.totalExecutionTime) * 8.0) / (1000 * 1000);
             dataInfo.speed = uploadspeed;
             
             var totalTimeElapsed = (DateTime.Now - startTimeOfAllOperations).TotalSeconds;

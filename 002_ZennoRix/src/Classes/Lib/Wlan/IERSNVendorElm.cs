@@ -9,8 +9,8 @@ namespace ZennoRix.Classes.Lib.Wlan
         public static void PopulateRSNElement(IEElement parentElm, byte[] data, TypeNSettings settings, int ouiType)
         {
             int offset = 0;
-            byte arr2 = data[offset++];
-            switch (arr2)
+            byte type = data[offset++];
+            switch (type)
             {
                 case 1:
                     return;

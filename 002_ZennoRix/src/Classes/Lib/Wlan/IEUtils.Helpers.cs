@@ -79,20 +79,20 @@ namespace ZennoRix.Classes.Lib.Wlan
                 return elementID.ToString() + " Reserved";
         }
 
-        public static string GetSupportedRateDisplayValue(int elementID)
+        public static string GetSupportedRateDisplayValue(int rate)
         {
-            if (SupportedRatesMapping.ContainsKey(elementID))
-                return SupportedRatesMapping[elementID] + " ";
+            if (SupportedRatesMapping.ContainsKey(rate))
+                return SupportedRatesMapping[rate] + " ";
             else
-                return elementID.ToString() + " Unknown Rate.";
+                return rate.ToString() + " Unknown Rate.";
         }
 
-        public static string GetCountryEnvInfo(int elementID)
+        public static string GetCountryEnvInfo(int environment)
         {
-            if (CountryEnvMapping.ContainsKey(elementID))
-                return CountryEnvMapping[elementID] + " ";
+            if (CountryEnvMapping.ContainsKey(environment))
+                return CountryEnvMapping[environment] + " ";
             else
-                return "Unknown environment (" + elementID.ToString() + ")";
+                return "Unknown environment (" + environment.ToString() + ")";
         }
 
         public static string GetValueFromDictionary(int key, Dictionary<int, string> dataDict, string defaultValue)

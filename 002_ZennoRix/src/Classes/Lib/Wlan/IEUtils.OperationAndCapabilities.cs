@@ -83,8 +83,8 @@ namespace ZennoRix.Classes.Lib.Wlan
                 start = start + subarr.Length;
                 highThroughputInfoCount = highThroughputInfoCount + 1;
             }
-            Byte[] secondarySubOac = new byte[data.Length - start];
-            Array.Copy(data, start, secondarySubOac, 0, data.Length - start);
+            Byte[] mcsSetData = new byte[data.Length - start];
+            Array.Copy(data, start, mcsSetData, 0, data.Length - start);
             IEElement supportedModCodingScheme = new IEElement();
             supportedModCodingScheme.IEName = "Rx Supported Modulation and Coding Scheme Set";
             if (vendorSpecific) supportedModCodingScheme.IEName += " (VS)";
@@ -93,7 +93,7 @@ namespace ZennoRix.Classes.Lib.Wlan
             parentElm.ChildElements.Add(supportedModCodingScheme);
 
             //MCS Set
-            PopulateMCSIndexData(supportedModCodingScheme, secondarySubOac, null);
+            PopulateMCSIndexData(supportedModCodingScheme, mcsSetData, null);
         }
 
         public static void PopulateExtendedCapabilities(IEElement parentElm, Byte[] data, TypeNSettings settings)
@@ -509,7 +509,7 @@ namespace ZennoRix.Classes.Lib.Wlan
             IEElement currentIE = new IEElement();
             currentIE.IEName = "Type";
             currentIE.IEDetails = (GetValueFromDictionary(wfaSubType, WFAIETypeValues, "Unknown"))
-                        + " (0x" + Convert.ToString(wfaSubType, 16).ToString().PadLeft(2, '0') + ")";
+                        + " (0x" + Convert.ToString(wfaSubType, 16).PadLeft(2, '0') + ")";
             parentElm.ChildElements.Add(currentIE);
             parentElm.IEDetails += " | " + currentIE.IEDetails;
             offset = offset + 1;
@@ -575,9 +575,7 @@ namespace ZennoRix.Classes.Lib.Wlan
                     parentElm.IEDetails += " | " + currentIE.IEDetails;
                     offset = offset + 1;
 
-                    string label = "WME Version";
-                    int element_1 = data[offset];
-                    currentIE = new IEElement(label, element_1 + "");
+                    currentIE = new IEElement("WME Version", data[offset] + "");
                     parentElm.ChildElements.Add(currentIE);
                     offset = offset + 1;
 
@@ -652,10 +650,10 @@ namespace ZennoRix.Classes.Lib.Wlan
             try
             {
 
-                for (int logIndex = 0; logIndex < 4; logIndex++)
+                for (int aciIndex = 0; aciIndex < 4; aciIndex++)
                 {
                     var acInput = data[offset];
-                    IEElement aciParamerSetElm = new IEElement("Ac Parameters ACI " + logIndex, "");
+                    IEElement aciParamerSetElm = new IEElement("Ac Parameters ACI " + aciIndex, "");
                     IEElement aciAifsnElement = new IEElement("ACI / AIFSN Field", String.Format("0x{0:X2}", acInput));
                     aciParamerSetElm.ChildElements.Add(aciAifsnElement);
 
@@ -692,13 +690,13 @@ namespace ZennoRix.Classes.Lib.Wlan
                     egwByteElm.ChildElements.Add(cwMax);
                     egwByteElm.ChildElements.Add(cwMin);
 
-                    if (logIndex == 2 && cwExpMin == 3 && cwExpMax == 4)
+                    if (aciIndex == 2 && cwExpMin == 3 && cwExpMax == 4)
                     {
                         //AC_VI- CWmin=7, CWmax=15, default=(7=>(2^3)-1, 15=>(2^4)-1)
                         settings.isACIWMMChangesSuggested = true;
                     }
 
-                    if (logIndex == 3 && cwExpMin == 2 && cwExpMax == 3)
+                    if (aciIndex == 3 && cwExpMin == 2 && cwExpMax == 3)
                     {
                         //AC_VO- CWmin=3, CWmax=7, default=(3=>(2^2)-1, 7=>(2^3)-1)
                         settings.isACIWMMChangesSuggested = true;

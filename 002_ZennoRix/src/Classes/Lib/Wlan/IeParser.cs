@@ -97,7 +97,7 @@ namespace ZennoRix.Classes.Lib.Wlan
                         }
                     case 7:
                         {
-                            ParseCountyInformationData(ie, informationElement.ItsData);
+                            ParseCountryInformationData(ie, informationElement.ItsData);
                             if (informationElement.ItsData.Length >= 2)
                                 parsedIESettings.CountryCode = Encoding.ASCII.GetString(informationElement.ItsData, 0, 2);
                             parsedIESettings.Amendments.Add("d");
@@ -259,7 +259,7 @@ namespace ZennoRix.Classes.Lib.Wlan
                         }
                     case 201:
                         {
-                            PraseRNRData(ie, informationElement.ItsData, parsedIESettings);
+                            ParseRNRData(ie, informationElement.ItsData, parsedIESettings);
                             break;
                         }
                     case 221:
@@ -375,7 +375,7 @@ namespace ZennoRix.Classes.Lib.Wlan
                 int copyLen = informationElement.ItsLength;
                 try
                 {
-                    Array.Copy(ies, (int)currentIndex + 2, informationElement.ItsData, 0, (int)informationElement.ItsLength);
+                    Array.Copy(ies, currentIndex + 2, informationElement.ItsData, 0, informationElement.ItsLength);
                 }
                 catch (Exception ex) 
                 {
@@ -386,7 +386,7 @@ namespace ZennoRix.Classes.Lib.Wlan
                     copyLen = remainingLen;
                     try
                     {
-                        Array.Copy(ies, (int)currentIndex + 2, informationElement.ItsData, 0, remainingLen - 2);
+                        Array.Copy(ies, currentIndex + 2, informationElement.ItsData, 0, remainingLen - 2);
                     }
                     catch 
                     {
@@ -769,7 +769,7 @@ namespace ZennoRix.Classes.Lib.Wlan
             parentElm.IEDetails = ie.IEName + ": " + ie.IEDetails;
         }
 
-        public static void ParseCountyInformationData(IEElement parentElm, byte[] data)
+        public static void ParseCountryInformationData(IEElement parentElm, byte[] data)
         {
             if (data.Length < 6)
             {
@@ -1943,7 +1943,7 @@ namespace ZennoRix.Classes.Lib.Wlan
         /// <param name="parentElm"></param>
         /// <param name="data"></param>
         /// <param name="settings"></param>
-        public static void PraseRNRData(IEElement parentElm, byte[] data, TypeNSettings settings)
+        public static void ParseRNRData(IEElement parentElm, byte[] data, TypeNSettings settings)
         {
             if (data.Length == 0)
             {
